@@ -1,0 +1,64 @@
+using UnityEngine;
+using SolreVio;
+
+/// <summary>
+/// Shows where a carried snappable object would land on the grid, tinted with the team colour.
+/// </summary>
+public class PlayerDropIndicator : MonoBehaviour
+{
+    private PlayerCarryController player;
+
+    private MeshRenderer meshRender;
+
+    public LerpMoveValue moveSpeed;
+
+    private void Awake()
+    {
+        meshRender = gameObject.GetComponentInChildren<MeshRenderer>();
+
+        meshRender.enabled = false;
+    }
+
+    private void Start()
+    {
+        meshRender.enabled = false;
+    }
+
+    public void SetupIndicator(PlayerCarryController player)
+    {
+        this.player = player;
+        this.player.onPickedUp += TryStartIndicator;
+        this.player.onReleased += StopIndicator;
+
+        meshRender.enabled = false;
+
+        // Keeps the material's existing alpha and takes only the team's RGB.
+        meshRender.material.color = player.player.Team.team.teamColor.WithA(meshRender.material.color.a);
+    }
+
+    private void TryStartIndicator(PickupableObject obj)
+    {
+        if (obj.GetComponent<SnappableObject>() != null)
+        {
+            // Snaps straight to the grid point on pickup so the marker does not slide in from its
+            // previous spot.
+            transform.position = PerspectiveGrid.instance.GetNearestPointOnGrid(player.dropTarget.position).WithY(transform.position.y);
+            meshRender.enabled = true;
+        }
+    }
+
+    private void StopIndicator(PickupableObject obj)
+    {
+        meshRender.enabled = false;
+    }
+
+    private void LateUpdate()
+    {
+        // The Y is kept from the marker itself, so only X and Z follow the drop target.
+        Vector3 v = PerspectiveGrid.instance.GetNearestPointOnGrid(player.dropTarget.position).WithY(transform.position.y);
+        if (transform.position != v)
+        {
+            transform.position = moveSpeed.Move(transform.position, v, -1f);
+        }
+    }
+}
