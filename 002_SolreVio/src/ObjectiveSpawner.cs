@@ -28,6 +28,7 @@ public class ObjectiveSpawner : MonoBehaviour
     {
         // Replaces any inspector value with the PerspectiveGrid on this same object.
         perspectiveGrid = GetComponent<PerspectiveGrid>();
+        SpawnGoalObjective();
     }
 
     private void SpawnGoalObjective()

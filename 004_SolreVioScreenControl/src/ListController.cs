@@ -222,7 +222,7 @@ namespace SolreVio.ScreenControl
             onListElementInteracted(realElement);
 
             //Handle selection logic
-            if(selectionType != SelectionType.none)
+            if(selectionType != SelectionType.disabled)
             {
                 //Define the selection list, if not defined
                 if(selectedElements == null)

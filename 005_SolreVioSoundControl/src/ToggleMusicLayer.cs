@@ -14,10 +14,10 @@ namespace SolreVio.SoundControl {
 				return;
 			}
 
-			// Looking up by depth may hand back an idle or newly created player, whose layer query
-			// touches a null active track.
+			// Looking up by depth may hand back an idle or newly created player with no active track,
+			// which has no layers to toggle.
 			MusicTrackPlayer player=MusicManager.GetPlayerWithDepth(depth);
-			if (player!=null) {
+			if (player.activeTrack!=null) {
 				player.SetMusicLayer(1,!player.GetMusicLayerActive(1),crossFadeTime);
 			}
 		}

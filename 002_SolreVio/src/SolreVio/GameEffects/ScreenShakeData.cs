@@ -51,6 +51,7 @@ public class ScreenShakeData
     {
         frequency = original.frequency;
         strength = original.strength;
+        strengthYMult = original.strengthYMult;
         directional = original.directional;
         direction = original.direction;
         maxTime = original.maxTime;

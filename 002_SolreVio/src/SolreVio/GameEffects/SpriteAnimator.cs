@@ -78,7 +78,7 @@ public class SpriteAnimator : MonoBehaviour
             frameIndex = startIndex;
             intervalLeft = frameInterval;
 
-            frameRenderer.sprite = frames[0];
+            frameRenderer.sprite = frames[frameIndex];
 
             onStarted();
         }

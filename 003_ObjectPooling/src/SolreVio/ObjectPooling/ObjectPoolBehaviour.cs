@@ -141,9 +141,9 @@ namespace SolreVio.ObjectPooling
                 return null;
             }
 
-            // Growth past maxPoolSize is only allowed with allowOverFlow, and each growth past it
-            // restarts the trim delay.
-            if (asset.maxPoolSize <= 0 || pool.Count < asset.maxPoolSize || asset.allowOverFlow)
+            // Growth past maxPoolSize is only allowed with noLimit or allowOverFlow, and each growth
+            // past it restarts the trim delay.
+            if (asset.noLimit || asset.maxPoolSize <= 0 || pool.Count < asset.maxPoolSize || asset.allowOverFlow)
             {
                 PoolableBehaviour newObj = Instantiate(asset.poolPrefab, Vector3.zero, Quaternion.identity);
                 newObj.name = asset.poolPrefab.name;

@@ -1,0 +1,8 @@
+namespace UtilityCollection {
+	/// <summary>
+	/// A SolreVio.Singleton with a settings asset of type C, read through config.
+	/// </summary>
+	public abstract class Singleton<T,C> : SolreVio.Singleton<T> where T : Singleton<T,C> where C : SingletonConfig<C> {
+		public static C config => SingletonConfig<C>.instance;
+	}
+}
