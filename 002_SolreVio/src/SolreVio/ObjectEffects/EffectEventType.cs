@@ -13,12 +13,12 @@ namespace SolreVio.ObjectEffects
         private static List<EffectEventType> registered = new List<EffectEventType>();
 
         /// <summary>
-        /// Returns the registered kind with this name, or makes and registers one when there is none,
-        /// so it never returns null.
+        /// Returns the registered kind with this name, the newest when several share it, or makes and
+        /// registers one when there is none, so it never returns null.
         /// </summary>
         public static EffectEventType Find(string eventTypeName)
         {
-            for (int i = 0; i < registered.Count; i++)
+            for (int i = registered.Count - 1; i >= 0; i--)
             {
                 if (registered[i] != null && registered[i].name == eventTypeName)
                 {
