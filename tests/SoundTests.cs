@@ -1,0 +1,208 @@
+using System.Collections.Generic;
+using System.Linq;
+using SolreVio.SoundControl;
+using UnityEngine;
+using Xunit;
+
+namespace SolreVio.Tests
+{
+    /// <summary>Music tracks through the MusicManager (job 31) and sound effects (job 32).</summary>
+    public class SoundTests : WorldTest
+    {
+        const MusicCrossFadeTimeType Instant = MusicCrossFadeTimeType.instant;
+
+        /// <summary>A track asset: single-layer with a clip, or with the given number of layers (layer 0 on by default).</summary>
+        static MusicTrack Track(string name, int depth, float volume = 1f, int layers = 0)
+        {
+            MusicTrack track = Asset<MusicTrack>(name);
+            Engine.Set(track, "_depth", depth);
+            Engine.Set(track, "_volume", volume);
+            Engine.Set(track, "_musicClip", Clip(name, 10f));
+            if (layers > 0)
+            {
+                Engine.Set(track, "_singleLayer", false);
+                Engine.Set(track, "_musicLayers", Enumerable.Range(0, layers).Select(i => Clip(name + i, 10f)).ToList());
+                Engine.Set(track, "_defaultActiveLayers", Enumerable.Range(0, layers).Select(i => i == 0).ToList());
+            }
+            return track;
+        }
+
+        static MusicCrossFadeTime Fade(MusicCrossFadeTimeType type, float value = 1f)
+        {
+            MusicCrossFadeTime fade = new MusicCrossFadeTime { type = type };
+            Engine.Set(fade, "_value", value);
+            return fade;
+        }
+
+        static MusicPlayer Player(MusicTrack track, int layer = 0)
+        {
+            return MusicManager.instance.GetComponentsInChildren<MusicPlayer>(true).First(p => p.track == track && p.musicLayer == layer);
+        }
+
+        static float Volume(MusicTrack track, int layer = 0) { return Player(track, layer).audioSource.volume; }
+
+        static float[] Volumes(MusicTrack track)
+        {
+            return Enumerable.Range(0, track.musicLayers.Count).Select(i => Volume(track, i)).ToArray();
+        }
+
+        [Fact]
+        public void TrackPlaysAtItsDepthAndTheNextTrackThereCrossfadesItOut()
+        {
+            MusicTrack calm = Track("Calm", 0), chase = Track("Chase", 0, 0.8f);
+            Assert.Null(Object.FindObjectOfType<MusicManager>());
+
+            calm.Play();
+            MusicPlayer calmPlayer = Player(calm);
+            Assert.NotNull(Object.FindObjectOfType<MusicManager>());
+            Assert.Same(calm, MusicManager.GetPlayerWithDepth(0).activeTrack);
+            Assert.Same(calm.musicClip, calmPlayer.audioSource.clip);
+            Assert.True(calmPlayer.audioSource.isPlaying && calmPlayer.audioSource.loop);
+            Frames(60);
+            Assert.Equal(0.5f, calmPlayer.audioSource.volume, 3);
+            Frames(60);
+            Assert.Equal(1f, calmPlayer.audioSource.volume, 3);
+
+            chase.Play();
+            Assert.Same(chase, MusicManager.GetPlayerWithDepth(0).activeTrack);
+            Frames(60);
+            Assert.Equal(0.5f, calmPlayer.audioSource.volume, 3);
+            Assert.Equal(0.4f, Volume(chase), 3);
+            Frames(61);
+            Assert.False(calmPlayer.gameObject.activeSelf);
+            Assert.False(calmPlayer.audioSource.isPlaying);
+            Assert.Equal(0.8f, Volume(chase), 3);
+            Assert.Single(MusicManager.GetPlayerWithDepth(0).players);
+        }
+
+        [Fact]
+        public void LayeredTrackStartsWithItsDefaultLayersAndLayersTurnOnOffAndFill()
+        {
+            MusicTrack track = Track("Layers", 0, 1f, 3), other = Track("Other", 1, 1f, 3);
+            track.Play(Fade(Instant));
+            Assert.Equal(new[] { 1f, 0f, 0f }, Volumes(track));
+            Assert.True(track.GetMusicLayerActive(0));
+            Assert.False(track.GetMusicLayerActive(1));
+
+            track.SetMusicLayer(1, true);
+            Frames(30);
+            Assert.Equal(0.5f, Volume(track, 1), 3);
+            Frames(31);
+            Assert.Equal(new[] { 1f, 1f, 0f }, Volumes(track));
+
+            track.SetMusicLayer(0, false, Fade(Instant));
+            Assert.Equal(new[] { 0f, 1f, 0f }, Volumes(track));
+            track.SetMusicLayerFill(2, Fade(Instant));
+            Assert.Equal(new[] { 1f, 1f, 1f }, Volumes(track));
+            track.SetMusicLayerFill(0, Fade(Instant));
+            Assert.Equal(new[] { 1f, 0f, 0f }, Volumes(track));
+
+            other.SetMusicLayerFill(1, Fade(Instant));
+            Assert.Equal(new[] { 1f, 1f, 0f }, Volumes(other));
+        }
+
+        [Fact]
+        public void MusicPlayAndMusicStopActOnAwakeAndStopsGoByTrackOrDepth()
+        {
+            MusicTrack menu = Track("Menu", 0), ambience = Track("Ambience", 1);
+            GameObject scene = Off("Music");
+            MusicPlay play = scene.AddComponent<MusicPlay>();
+            play.track = menu;
+            play.crossFadeTime.type = Instant;
+            MusicPlay later = scene.AddComponent<MusicPlay>();
+            later.track = ambience;
+            later.crossFadeTime.type = Instant;
+            later.playOnAwake = false;
+            scene.SetActive(true);
+            Assert.Equal(1f, Volume(menu));
+            Assert.Null(MusicManager.GetPlayerWithTrack(ambience));
+            later.PlayMusic();
+            Assert.Equal(1f, Volume(ambience));
+
+            MusicPlayer menuPlayer = Player(menu);
+            menu.Stop(Fade(Instant));
+            Assert.False(menuPlayer.gameObject.activeSelf);
+            Assert.Null(MusicManager.GetPlayerWithTrack(menu));
+
+            MusicPlayer ambiencePlayer = Player(ambience);
+            GameObject next = Off("NextScene");
+            next.AddComponent<MusicStop>().depth = 1;
+            next.SetActive(true);
+            Frames(60);
+            Assert.Equal(0.5f, ambiencePlayer.audioSource.volume, 3);
+            Frames(61);
+            Assert.False(ambiencePlayer.gameObject.activeSelf);
+            Assert.False(MusicManager.GetPlayerWithDepth(1).inUse);
+        }
+
+        [Fact]
+        public void ToggleMusicLayerTogglesLayerOneByTrackOrDepthAndSkipsAnEmptyDepth()
+        {
+            MusicTrack track = Track("Menu", 2, 1f, 2);
+            ToggleMusicLayer byTrack = new GameObject("ByTrack").AddComponent<ToggleMusicLayer>();
+            byTrack.track = track;
+            byTrack.crossFadeTime.type = Instant;
+            byTrack.ToggleMusic();
+            Assert.Equal(new[] { 1f, 1f }, Volumes(track));
+            byTrack.ToggleMusic();
+            Assert.Equal(new[] { 1f, 0f }, Volumes(track));
+
+            ToggleMusicLayer byDepth = new GameObject("ByDepth").AddComponent<ToggleMusicLayer>();
+            byDepth.depth = 2;
+            byDepth.crossFadeTime.type = Instant;
+            byDepth.ToggleMusic();
+            Assert.Equal(new[] { 1f, 1f }, Volumes(track));
+
+            byDepth.depth = 5;
+            byDepth.ToggleMusic();
+            Assert.False(MusicManager.GetPlayerWithDepth(5).inUse);
+            Assert.Equal(new[] { 1f, 1f }, Volumes(track));
+        }
+
+        [Fact]
+        public void CrossFadeTimeIsInstantTheConfigDefaultOrItsCustomValue()
+        {
+            MusicTrack instant = Track("Instant", 0), byDefault = Track("Default", 1), custom = Track("Custom", 2);
+            instant.Play(Fade(Instant));
+            byDefault.Play(Fade(MusicCrossFadeTimeType.defaultValue, 0.5f));
+            custom.Play(Fade(MusicCrossFadeTimeType.customValue, 0.5f));
+            Assert.Equal(1f, Volume(instant));
+            Assert.Equal(0f, Volume(custom));
+            Frames(15);
+            Assert.Equal(0.125f, Volume(byDefault), 3);
+            Assert.Equal(0.5f, Volume(custom), 3);
+        }
+
+        [Fact]
+        public void SoundPlaysAClipScaledByTheModifiersAndIsFreedWhenItEnds()
+        {
+            Sound knock = Asset<Sound>("Knock");
+            AudioClip clip = Clip("Knock", 0.5f);
+            Engine.Set(knock, "_clips", new List<AudioClip> { clip });
+            Engine.Set(knock, "_volume", 0.8f);
+
+            AudioSource flat = knock.Play(0.5f, 1f);
+            Assert.Same(clip, flat.clip);
+            Assert.Equal(0.4f, flat.volume, 5);
+            Assert.Equal(1f, flat.pitch);
+            Assert.Equal(0f, flat.spatialBlend);
+            Assert.True(flat.isPlaying);
+
+            AudioSource placed = knock.Play(new Vector3(1, 2, 3), 1f, 2f);
+            Assert.Equal(new Vector3(1, 2, 3), placed.transform.position);
+            Assert.Equal(0.8f, placed.volume, 5);
+            Assert.Equal(2f, placed.pitch);
+            Assert.Equal(1f, placed.spatialBlend);
+
+            Frames(12);
+            Assert.True(placed != null && placed.isPlaying);
+            Frames(6);
+            Assert.True(placed == null);
+            Assert.True(flat != null && flat.isPlaying);
+            Frames(15);
+            Assert.True(flat == null);
+
+            Assert.Null(Asset<Sound>("Silent").Play());
+        }
+    }
+}
