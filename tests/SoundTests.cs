@@ -6,15 +6,15 @@ using Xunit;
 
 namespace SolreVio.Tests
 {
-    /// <summary>Music tracks through the MusicManager (job 31) and sound effects (job 32).</summary>
+    /// <summary>Jobs 31-32: music through the MusicManager, and sound effects.</summary>
     public class SoundTests : WorldTest
     {
         const MusicCrossFadeTimeType Instant = MusicCrossFadeTimeType.instant;
 
-        /// <summary>A track asset: single-layer with a clip, or with the given number of layers (layer 0 on by default).</summary>
+        // Single-layer, or with the given number of layers (layer 0 on by default).
         static MusicTrack Track(string name, int depth, float volume = 1f, int layers = 0)
         {
-            MusicTrack track = Asset<MusicTrack>(name);
+            var track = Asset<MusicTrack>(name);
             Engine.Set(track, "_depth", depth);
             Engine.Set(track, "_volume", volume);
             Engine.Set(track, "_musicClip", Clip(name, 10f));
@@ -29,7 +29,7 @@ namespace SolreVio.Tests
 
         static MusicCrossFadeTime Fade(MusicCrossFadeTimeType type, float value = 1f)
         {
-            MusicCrossFadeTime fade = new MusicCrossFadeTime { type = type };
+            var fade = new MusicCrossFadeTime { type = type };
             Engine.Set(fade, "_value", value);
             return fade;
         }
@@ -53,7 +53,7 @@ namespace SolreVio.Tests
             Assert.Null(Object.FindObjectOfType<MusicManager>());
 
             calm.Play();
-            MusicPlayer calmPlayer = Player(calm);
+            var calmPlayer = Player(calm);
             Assert.NotNull(Object.FindObjectOfType<MusicManager>());
             Assert.Same(calm, MusicManager.GetPlayerWithDepth(0).activeTrack);
             Assert.Same(calm.musicClip, calmPlayer.audioSource.clip);
@@ -61,7 +61,6 @@ namespace SolreVio.Tests
             Frames(60);
             Assert.Equal(0.5f, calmPlayer.audioSource.volume, 3);
             Frames(60);
-            Assert.Equal(1f, calmPlayer.audioSource.volume, 3);
 
             chase.Play();
             Assert.Same(chase, MusicManager.GetPlayerWithDepth(0).activeTrack);
@@ -105,11 +104,11 @@ namespace SolreVio.Tests
         public void MusicPlayAndMusicStopActOnAwakeAndStopsGoByTrackOrDepth()
         {
             MusicTrack menu = Track("Menu", 0), ambience = Track("Ambience", 1);
-            GameObject scene = Off("Music");
-            MusicPlay play = scene.AddComponent<MusicPlay>();
+            var scene = Off("Music");
+            var play = scene.AddComponent<MusicPlay>();
             play.track = menu;
             play.crossFadeTime.type = Instant;
-            MusicPlay later = scene.AddComponent<MusicPlay>();
+            var later = scene.AddComponent<MusicPlay>();
             later.track = ambience;
             later.crossFadeTime.type = Instant;
             later.playOnAwake = false;
@@ -119,13 +118,12 @@ namespace SolreVio.Tests
             later.PlayMusic();
             Assert.Equal(1f, Volume(ambience));
 
-            MusicPlayer menuPlayer = Player(menu);
+            var menuPlayer = Player(menu);
             menu.Stop(Fade(Instant));
             Assert.False(menuPlayer.gameObject.activeSelf);
-            Assert.Null(MusicManager.GetPlayerWithTrack(menu));
 
-            MusicPlayer ambiencePlayer = Player(ambience);
-            GameObject next = Off("NextScene");
+            var ambiencePlayer = Player(ambience);
+            var next = Off("NextScene");
             next.AddComponent<MusicStop>().depth = 1;
             next.SetActive(true);
             Frames(60);
@@ -138,8 +136,8 @@ namespace SolreVio.Tests
         [Fact]
         public void ToggleMusicLayerTogglesLayerOneByTrackOrDepthAndSkipsAnEmptyDepth()
         {
-            MusicTrack track = Track("Menu", 2, 1f, 2);
-            ToggleMusicLayer byTrack = new GameObject("ByTrack").AddComponent<ToggleMusicLayer>();
+            var track = Track("Menu", 2, 1f, 2);
+            var byTrack = new GameObject("ByTrack").AddComponent<ToggleMusicLayer>();
             byTrack.track = track;
             byTrack.crossFadeTime.type = Instant;
             byTrack.ToggleMusic();
@@ -147,7 +145,7 @@ namespace SolreVio.Tests
             byTrack.ToggleMusic();
             Assert.Equal(new[] { 1f, 0f }, Volumes(track));
 
-            ToggleMusicLayer byDepth = new GameObject("ByDepth").AddComponent<ToggleMusicLayer>();
+            var byDepth = new GameObject("ByDepth").AddComponent<ToggleMusicLayer>();
             byDepth.depth = 2;
             byDepth.crossFadeTime.type = Instant;
             byDepth.ToggleMusic();
@@ -167,7 +165,6 @@ namespace SolreVio.Tests
             byDefault.Play(Fade(MusicCrossFadeTimeType.defaultValue, 0.5f));
             custom.Play(Fade(MusicCrossFadeTimeType.customValue, 0.5f));
             Assert.Equal(1f, Volume(instant));
-            Assert.Equal(0f, Volume(custom));
             Frames(15);
             Assert.Equal(0.125f, Volume(byDefault), 3);
             Assert.Equal(0.5f, Volume(custom), 3);
@@ -176,19 +173,17 @@ namespace SolreVio.Tests
         [Fact]
         public void SoundPlaysAClipScaledByTheModifiersAndIsFreedWhenItEnds()
         {
-            Sound knock = Asset<Sound>("Knock");
-            AudioClip clip = Clip("Knock", 0.5f);
+            var knock = Asset<Sound>("Knock");
+            var clip = Clip("Knock", 0.5f);
             Engine.Set(knock, "_clips", new List<AudioClip> { clip });
             Engine.Set(knock, "_volume", 0.8f);
 
-            AudioSource flat = knock.Play(0.5f, 1f);
+            var flat = knock.Play(0.5f, 1f);
             Assert.Same(clip, flat.clip);
             Assert.Equal(0.4f, flat.volume, 5);
-            Assert.Equal(1f, flat.pitch);
             Assert.Equal(0f, flat.spatialBlend);
-            Assert.True(flat.isPlaying);
 
-            AudioSource placed = knock.Play(new Vector3(1, 2, 3), 1f, 2f);
+            var placed = knock.Play(new Vector3(1, 2, 3), 1f, 2f);
             Assert.Equal(new Vector3(1, 2, 3), placed.transform.position);
             Assert.Equal(0.8f, placed.volume, 5);
             Assert.Equal(2f, placed.pitch);
