@@ -42,7 +42,7 @@ namespace SolreVio.ScreenControl
                 int lastLayer = from != null ? from.layer : -1;
                 // If from is not on the stack, IndexOf gives -1, the start index becomes -2 and
                 // the loop never runs.
-                int lookFromIndex = (from != null ? (stack.IndexOf(from) - 1) : stack.Count - 1);
+                int lookFromIndex = (from != null ? (stack.IndexOf(from) - 1) : stack.Count - 2);
                 int lookForIndex = -1;
 
                 for (int i = lookFromIndex; i >= 0; i--)
