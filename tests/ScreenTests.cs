@@ -53,6 +53,8 @@ namespace SolreVio.Tests
             var open = Nav(b, NavigationType.openTarget, c);
             var toggle = Nav(b, NavigationType.toggleTarget, p);
             var back = Nav(c, NavigationType.previous);
+            var globalBack = Nav(c, NavigationType.previous);
+            globalBack.previousNavigation = PreviousNavigationType.global;
             var layerBack = Nav(p, NavigationType.previous);
             layerBack.previousNavigation = PreviousNavigationType.targetLayer;
             var close = Nav(p, NavigationType.close);
@@ -65,6 +67,9 @@ namespace SolreVio.Tests
             Click(open);
             Assert.True(c.isOpen && !a.gameObject.activeSelf && !b.isOpen);
             Assert.Equal(new[] { a, b, c }, Stack);
+            Click(globalBack); // the one below the top of the stack, on any layer
+            Assert.True(b.isOpen && !c.isOpen);
+            Click(open);
             Click(back);
             Assert.True(b.isOpen && !c.isOpen);
             Assert.Equal(new[] { a, b }, Stack);
