@@ -43,10 +43,8 @@ namespace SolreVio.Tests
                 spawn.position = new Vector3(i * 3f, 0f, -5f);
                 Game.playerSpawnPoints.Add(spawn);
             }
-            LeftObjectives = Off("LeftObjectives").AddComponent<ObjectiveTeamContainer>();
-            LeftObjectives.team = Left;
-            RightObjectives = Off("RightObjectives").AddComponent<ObjectiveTeamContainer>();
-            RightObjectives.team = Right;
+            LeftObjectives = Container(Left);
+            RightObjectives = Container(Right);
 
             foreach (GameObject go in new[] { grid, sidewalk, players, LeftObjectives.gameObject, RightObjectives.gameObject, game }) { go.SetActive(true); }
         }
@@ -54,36 +52,40 @@ namespace SolreVio.Tests
         static PlayerTeam Team(string name, Color color, int outline)
         {
             PlayerTeam team = Asset<PlayerTeam>(name);
-            team.teamColor = color; team.outlineColorIndex = outline;
-            team.highlightMaterial = new Material { name = name + "Highlight" };
+            team.teamColor = color; team.outlineColorIndex = outline; team.highlightMaterial = new Material();
             return team;
         }
 
         static CharacterData Character(string name)
         {
             CharacterData data = Asset<CharacterData>(name);
-            data.FrontTexture = new Material { name = name + "Front" };
-            data.BackTexture = new Material { name = name + "Back" };
+            data.FrontTexture = new Material(); data.BackTexture = new Material();
             return data;
+        }
+
+        static ObjectiveTeamContainer Container(PlayerTeam team)
+        {
+            ObjectiveTeamContainer container = Off(team.name + "Objectives").AddComponent<ObjectiveTeamContainer>();
+            container.team = team;
+            return container;
         }
 
         /// <summary>The player prefab with every part, as the game scene's PlayerManager holds it.</summary>
         static GameObject BuildPlayerPrefab()
         {
             GameObject p = Engine.Prefab("Player");
-            Transform pickup = Child("PickupTarget", p.transform).transform, drop = Child("DropTarget", p.transform).transform;
-            Transform toss = Child("TossDirection", p.transform).transform;
-            pickup.localPosition = new Vector3(0f, 1.5f, 1f);
-            drop.localPosition = new Vector3(0f, 0f, 1.5f);
+            Transform pickup = Child("Pickup", p.transform).transform, drop = Child("Drop", p.transform).transform;
+            Transform toss = Child("Toss", p.transform).transform;
+            pickup.localPosition = new Vector3(0f, 1.5f, 1f); drop.localPosition = new Vector3(0f, 0f, 1.5f);
             toss.localRotation = Quaternion.Euler(-30f, 0f, 0f);
             BoxCollider box = Child("PickupBox", p.transform).AddComponent<BoxCollider>();
             MeshRenderer front = Child("Front", p.transform).AddComponent<MeshRenderer>();
             MeshRenderer back = Child("Back", p.transform).AddComponent<MeshRenderer>();
-            GameObject lightObject = Child("FlashLight", p.transform);
-            Light light = lightObject.AddComponent<Light>();
-            light.enabled = false;
-            PlayerFlashLight flash = lightObject.AddComponent<PlayerFlashLight>();
-            flash.flashLight = light; flash.soundFlashOn = Snd("FlashOn"); flash.soundFlashOff = Snd("FlashOff");
+            GameObject lamp = Child("FlashLight", p.transform);
+            PlayerFlashLight flash = lamp.AddComponent<PlayerFlashLight>();
+            flash.flashLight = lamp.AddComponent<Light>();
+            flash.flashLight.enabled = false;
+            flash.soundFlashOn = Snd("FlashOn"); flash.soundFlashOff = Snd("FlashOff");
 
             p.AddComponent<PlayerController>();
             p.AddComponent<PlayerInput>();
@@ -92,8 +94,7 @@ namespace SolreVio.Tests
             p.AddComponent<PlayerInteractController>();
             PlayerCarryController carry = p.AddComponent<PlayerCarryController>();
             carry.pickupTarget = pickup; carry.dropTarget = drop; carry.tossDirection = toss; carry.pickupCollisionBox = box;
-            carry.pickupSpeed = new LerpMoveValue { moveSpeed = 5f };
-            carry.pickupCollisionSpeed = new LerpMoveValue { moveSpeed = 5f };
+            carry.pickupSpeed = new LerpMoveValue { moveSpeed = 5f }; carry.pickupCollisionSpeed = carry.pickupSpeed;
             carry.targetRotationOffsetSpeed = new LerpMoveValue { moveSpeed = 720f };
             carry.dropSpeed = 3f; carry.tossStrength = 500f;
             GameObject indicator = Engine.Prefab("DropIndicator");
@@ -108,13 +109,19 @@ namespace SolreVio.Tests
         }
 
         /// <summary>Runs the setup frame (GameplayController.Start), then starts the match.</summary>
-        protected void StartGame()
+        protected void StartGame() { Frames(1); Game.StartGame(); }
+
+        /// <summary>A Rewired button pressed for one frame, then released for one.</summary>
+        protected static void Press(int player, string action)
         {
-            Frames(1);
-            Game.StartGame();
+            Rewired.ReInput.PressButton(player, action); Frames(1);
+            Rewired.ReInput.ReleaseButton(player, action); Frames(1);
         }
 
-        /// <summary>Spawns (or returns) the player of a Rewired id, first character, on a team; its Start runs next frame.</summary>
+        /// <summary>The collider enters the player's interact trigger.</summary>
+        protected static void Touch(PlayerController player, Collider other) { player.gameObject.SendMessage("OnTriggerEnter", other); }
+
+        /// <summary>Spawns (or returns) the player of a Rewired id on a team; its Start runs next frame.</summary>
         protected PlayerController Spawn(int key, PlayerTeam team, Vector3 at = default(Vector3))
         {
             PlayerController player = Manager.SpawnNewPlayerCharacter(key, Characters[0], at);
@@ -122,9 +129,8 @@ namespace SolreVio.Tests
             return player;
         }
 
-        /// <summary>Makes go (a prefab root or an object switched off) a pickupable target: InteractableObject, box collider,
-        /// PickupableObject (+Rigidbody), SnappableObject, mesh child; home adds ScoringObject and TargetHomeObject,
-        /// outline a HighlightObject with an Outline on the mesh.</summary>
+        /// <summary>Makes go (prefab root or switched off) a pickupable, snappable target with a mesh child; home adds
+        /// ScoringObject and TargetHomeObject, outline a HighlightObject with an Outline on the mesh.</summary>
         protected static PickupableObject MakeTarget(GameObject go, bool home = false, bool outline = false)
         {
             GameObject mesh = Child("Mesh", go.transform);
@@ -143,11 +149,12 @@ namespace SolreVio.Tests
             return pickup;
         }
 
-        /// <summary>A pickupable target in the scene, built switched off, then activated.</summary>
-        protected static PickupableObject Target(string name, Vector3 at, bool home = false, bool outline = false)
+        /// <summary>A target in the scene (with SoundEffects for the event types given), activated.</summary>
+        protected static PickupableObject Target(string name, Vector3 at, bool home = false, bool outline = false, params string[] effects)
         {
             GameObject go = Off(name);
             go.transform.position = at;
+            if (effects.Length > 0) { SoundEffects(go, effects); }
             PickupableObject pickup = MakeTarget(go, home, outline);
             go.SetActive(true);
             return pickup;
@@ -168,7 +175,7 @@ namespace SolreVio.Tests
             return objective;
         }
 
-        /// <summary>Adds to go (switched off) an EffectController playing a Sound named after each event type (see Played).</summary>
+        /// <summary>Adds to go (switched off) an EffectController playing a Sound named after each event type.</summary>
         protected static EffectController SoundEffects(GameObject go, params string[] eventTypes)
         {
             ObjectEffect_Sound effect = ScriptableObject.CreateInstance<ObjectEffect_Sound>();
