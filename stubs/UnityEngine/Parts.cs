@@ -104,14 +104,12 @@ namespace UnityEngine
     /// <summary>A sprite asset (the host makes blank ones).</summary>
     public class Sprite : Object { }
 
-    /// <summary>A light: colour, intensity, range.</summary>
+    /// <summary>A light: colour, range.</summary>
     public class Light : Behaviour
     {
         [SerializeField] Color m_Color = Color.white;
-        [SerializeField] float m_Intensity = 1f;
         [SerializeField] float m_Range = 10f;
         public Color color { get => m_Color; set => m_Color = value; }
-        public float intensity { get => m_Intensity; set => m_Intensity = value; }
         public float range { get => m_Range; set => m_Range = value; }
     }
 
@@ -139,14 +137,10 @@ namespace UnityEngine
     {
         [SerializeField] float m_Mass = 1f;
         [SerializeField] bool m_IsKinematic;
-        [SerializeField] bool m_UseGravity = true;
         [NonSerialized] Vector3 m_Velocity;
-        [NonSerialized] Vector3 m_AngularVelocity;
         public Vector3 velocity { get => m_Velocity; set => m_Velocity = value; }
-        public Vector3 angularVelocity { get => m_AngularVelocity; set => m_AngularVelocity = value; }
         public float mass { get => m_Mass; set => m_Mass = value; }
         public bool isKinematic { get => m_IsKinematic; set => m_IsKinematic = value; }
-        public bool useGravity { get => m_UseGravity; set => m_UseGravity = value; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -217,7 +211,6 @@ namespace UnityEngine
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts { get; }
         public int contactCount => contacts.Length;
-        public ContactPoint GetContact(int index) => contacts[index];
         public GameObject gameObject => collider != null ? collider.gameObject : rigidbody != null ? rigidbody.gameObject : null;
         public Transform transform => gameObject != null ? gameObject.transform : null;
     }
@@ -278,8 +271,6 @@ namespace UnityEngine
     {
         public static Color color { get; set; } = Color.white;
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawLine(Vector3 from, Vector3 to) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }
 
