@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using SolreVio.GameControl;
 using UnityEngine;
 using Xunit;
 
@@ -12,9 +14,25 @@ namespace SolreVio.Tests
     /// </summary>
     public abstract class WorldTest : IDisposable
     {
-        protected WorldTest() { Engine.Reset(); }
+        protected WorldTest() { Clear(); }
 
-        public void Dispose() { Engine.Reset(); }
+        public void Dispose() { Clear(); }
+
+        /// <summary>
+        /// As a new run of the program: the static game events go back to their declared empty handler, since
+        /// some scripts never unsubscribe (PlayerController's onEndGame) and would reach into the next test.
+        /// </summary>
+        static void Clear()
+        {
+            Engine.Reset();
+            foreach (Type type in new[] { typeof(GameController), typeof(GameplayController) })
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.GetValue(null) is Delegate handlers) { field.SetValue(null, handlers.GetInvocationList()[0]); }
+                }
+            }
+        }
 
         /// <summary>Runs n frames of the given length (1/60 s by default).</summary>
         protected static void Frames(int n, float seconds = 1f / 60f)
