@@ -5,16 +5,14 @@ using System.Linq;
 // Canvas and CanvasGroup sit in UnityEngine itself, as in the engine (ScreenA_Fade and DropDownPanel import only that).
 namespace UnityEngine
 {
-    /// <summary>The root of a UI: its camera and draw order.</summary>
+    /// <summary>The root of a UI and its camera.</summary>
     public class Canvas : Behaviour
     {
         [SerializeField] Camera m_WorldCamera;
-        [SerializeField] int m_SortingOrder;
         public Camera worldCamera { get => m_WorldCamera; set => m_WorldCamera = value; }
-        public int sortingOrder { get => m_SortingOrder; set => m_SortingOrder = value; }
     }
 
-    /// <summary>Fades and locks a UI branch as one.</summary>
+    /// <summary>Fades a UI branch as one.</summary>
     public class CanvasGroup : Behaviour
     {
         [SerializeField] float m_Alpha = 1f;
