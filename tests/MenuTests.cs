@@ -20,7 +20,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Scene_swap_button_loads_the_target_scene_at_the_end_of_the_frame()
+        public void SceneSwapButtonLoadsTheTargetSceneAtTheEndOfTheFrame()
         {
             ScreenInteraction_SceneSwap swap = null;
             GameObject level = null;
@@ -45,7 +45,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Gamepad_moves_the_selection_presses_buttons_and_goes_back()
+        public void GamepadMovesTheSelectionPressesButtonsAndGoesBack()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), b = Scr(ui);
@@ -84,7 +84,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Quit_and_url_buttons_act_on_release_while_their_screen_is_open()
+        public void QuitAndUrlButtonsActOnReleaseWhileTheirScreenIsOpen()
         {
             Transform ui = Ui();
             ScreenBase s = Scr(ui);

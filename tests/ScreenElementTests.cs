@@ -36,7 +36,7 @@ namespace SolreVio.Tests
         static DemoListElement[] Rows(DemoListController list) { return list.GetComponentsInChildren<DemoListElement>(); }
 
         [Fact]
-        public void Data_list_keeps_matches_animates_removal_reuses_rows_and_shows_empty()
+        public void DataListKeepsMatchesAnimatesRemovalReusesRowsAndShowsEmpty()
         {
             DemoListItem x = Item("x"), y = Item("y"), z = Item("z");
             DemoListController list = DemoList(x, y, z);
@@ -70,7 +70,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Data_list_selects_by_its_selection_mode()
+        public void DataListSelectsByItsSelectionMode()
         {
             DemoListController list = DemoList(Item("x"), Item("y"));
             DemoListElement x = Rows(list)[0], y = Rows(list)[1];
@@ -97,7 +97,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Drop_down_panel_fades_in_to_its_content_reports_picks_and_fades_out()
+        public void DropDownPanelFadesInToItsContentReportsPicksAndFadesOut()
         {
             Transform ui = Ui();
             ScreenBase s = Scr(ui);
@@ -139,7 +139,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Circular_bar_snaps_eases_and_places_its_pivots_both_ways()
+        public void CircularBarSnapsEasesAndPlacesItsPivotsBothWays()
         {
             GameObject go = Off("Bar");
             ProgressBar_Circle bar = go.AddComponent<ProgressBar_Circle>();
@@ -169,7 +169,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Screen_list_lays_items_end_to_end()
+        public void ScreenListLaysItemsEndToEnd()
         {
             GameObject go = Off("List");
             ScreenList list = go.AddComponent<ScreenList>();
@@ -199,7 +199,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Blur_follows_the_group_alpha_and_mode_setter_sets_on_enable()
+        public void BlurFollowsTheGroupAlphaAndModeSetterSetsOnEnable()
         {
             GameObject go = Off("Group");
             CanvasGroup group = go.AddComponent<CanvasGroup>();
@@ -225,7 +225,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Screen_world_point_maps_its_ui_place_through_the_main_camera()
+        public void ScreenWorldPointMapsItsUiPlaceThroughTheMainCamera()
         {
             ScreenWorldPointAsset asset = Asset<ScreenWorldPointAsset>("Point");
             Transform ui = Ui();
@@ -248,7 +248,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Editor_organiser_keeps_one_shown_screen_per_layer()
+        public void EditorOrganiserKeepsOneShownScreenPerLayer()
         {
             Engine.playing = false;
             GameObject canvas = new GameObject("Canvas");

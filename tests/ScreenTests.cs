@@ -45,7 +45,7 @@ namespace SolreVio.Tests
         static List<ScreenBase> Stack => ScreenSwitchControl.instance.navigationStack.stack;
 
         [Fact]
-        public void Buttons_on_open_screens_drive_every_navigation_type()
+        public void ButtonsOnOpenScreensDriveEveryNavigationType()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), b = Scr(ui), c = Scr(ui), p = Scr(ui, 1);
@@ -88,7 +88,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Faded_screens_fade_out_then_in_and_deactivate_once_transparent()
+        public void FadedScreensFadeOutThenInAndDeactivateOnceTransparent()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui, 0, true), b = Scr(ui, 0, true);
@@ -111,7 +111,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Linked_screens_follow_the_screens_of_their_layer()
+        public void LinkedScreensFollowTheScreensOfTheirLayer()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), b = Scr(ui), any = Scr(ui, 1), all = Scr(ui, 2), auto = Scr(ui, 3);
@@ -131,7 +131,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Locks_block_and_requests_already_met_are_dropped()
+        public void LocksBlockAndRequestsAlreadyMetAreDropped()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), b = Scr(ui), p = Scr(ui, 1);
@@ -156,7 +156,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Reopening_trims_the_stack_and_closed_screens_stay_only_while_covered()
+        public void ReopeningTrimsTheStackAndClosedScreensStayOnlyWhileCovered()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), b = Scr(ui), c = Scr(ui), p = Scr(ui, 1), q = Scr(ui, 1);
@@ -177,7 +177,7 @@ namespace SolreVio.Tests
         }
 
         [Fact]
-        public void Layer_checks_see_layers_added_by_handlers_and_any_refusal_blocks()
+        public void LayerChecksSeeLayersAddedByHandlersAndAnyRefusalBlocks()
         {
             Transform ui = Ui();
             ScreenBase a = Scr(ui), p = Scr(ui, 1);
