@@ -35,13 +35,66 @@ namespace SolreVio.Tests
             });
             Engine.RegisterScene("game", () => level = new GameObject("Level"));
             Engine.LoadScene("menu");
-            ScreenSwitchControl control = ScreenSwitchControl.instance;
 
             Click(swap);
             Assert.True(swap != null && level == null);
             Frames(1);
             Assert.True(swap == null && level != null && Engine.sceneName == "game");
-            Assert.True(control != null && ScreenSwitchControl.instance == control);
+        }
+
+        [Fact]
+        public void MenuLoadedAgainOpensItsFirstScreenAndSwitches()
+        {
+            ScreenBase main = null, options = null;
+            ScreenInteraction_Navigation open = null;
+            ScreenInteraction_SceneSwap again = null;
+            Engine.RegisterScene("menu", () =>
+            {
+                Transform ui = Ui();
+                main = Scr(ui);
+                options = Scr(ui);
+                ScreenLinker linker = Scr(ui, 1).gameObject.AddComponent<ScreenLinker>(); // a hidden screen's catcher
+                linker.linkToLayer = 0;
+                linker.linkType = ScreenLinkType.linkedToAny;
+                open = Nav(Child("List", main.transform).AddComponent<UIControllerList>(), NavigationType.openTarget, options);
+                Child("List", options.transform).AddComponent<UIControllerList>();
+                again = Child("Again", main.transform).AddComponent<ScreenInteraction_SceneSwap>();
+                again.targetScene = "menu";
+                ui.gameObject.AddComponent<ScreenOpenOnStart>().openScreens.Add(main);
+                ui.gameObject.SetActive(true);
+                new GameObject("Input").AddComponent<MenuInputController>();
+            });
+            Engine.LoadScene("menu");
+            Frames(1);
+
+            Click(again);
+            Frames(2);
+            Assert.True(main.isOpen);
+            Assert.Equal(new[] { main }, Stack);
+            Click(open);
+            Tap("MenuBack");
+            Assert.True(main.isOpen && !options.isOpen);
+        }
+
+        [Fact]
+        public void MenuBackOnTheFirstScreenLeavesItOpen()
+        {
+            Transform ui = Ui();
+            ScreenBase main = Scr(ui);
+            ScreenInteractable close = Nav(Child("List", main.transform).AddComponent<UIControllerList>(), NavigationType.close).interactable;
+            close.canBeSelected = true;
+            ui.gameObject.AddComponent<ScreenOpenOnStart>().openScreens.Add(main);
+            ui.gameObject.SetActive(true);
+            new GameObject("Input").AddComponent<MenuInputController>();
+            Frames(1);
+
+            Tap("MenuBack");
+            Tap("MenuDown");
+            Assert.True(main.isOpen && close.isSelected);
+            Click(close); // the mouse closes the last screen: no list is enabled, and the pad input goes on
+            Tap("MenuBack");
+            Tap("MenuUp");
+            Assert.False(main.isOpen);
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace SolreVio.Tests
             i.OnPointerUp(new PointerEventData(EventSystem.current));
         }
 
-        static List<ScreenBase> Stack => ScreenSwitchControl.instance.navigationStack.stack;
+        internal static List<ScreenBase> Stack => ScreenSwitchControl.instance.navigationStack.stack;
 
         [Fact]
         public void ButtonsOnOpenScreensDriveEveryNavigationType()

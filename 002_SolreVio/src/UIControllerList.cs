@@ -13,8 +13,9 @@ public class UIControllerList : ScreenElement {
     // Enabled lists in the order they were enabled; the last one is the current one.
     private static List<UIControllerList> enabledLists = new List<UIControllerList>();
     public static UIControllerList instance {
-        get { return enabledLists.Count > 0 ? enabledLists[enabledLists.Count - 1] : null; }
+        get { return enabledLists.Count > 0 ? enabledLists[enabledLists.Count - 1] : lastDisabled; }
     }
+    private static UIControllerList lastDisabled;
 
     [Tooltip("Whether the list is walked with up/down or left/right")]
     public VerHor inputDirection = VerHor.vertical;
@@ -28,6 +29,7 @@ public class UIControllerList : ScreenElement {
 
     private void OnDisable() {
         enabledLists.Remove(this);
+        lastDisabled = this;
     }
 
     public void Next() {
@@ -85,7 +87,12 @@ public class UIControllerList : ScreenElement {
         }
     }
 
+    /// <summary>
+    /// Goes back only from a screen with something before it on the navigation stack.
+    /// </summary>
     public void Back() {
-        ScreenSwitchControl.OpenPreviousScreen(screen);
+        if (ScreenSwitchControl.instance.navigationStack.stack.IndexOf(screen) > 0) {
+            ScreenSwitchControl.OpenPreviousScreen(screen);
+        }
     }
 }

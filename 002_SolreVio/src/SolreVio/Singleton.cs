@@ -3,8 +3,8 @@ using UnityEngine;
 namespace SolreVio
 {
     /// <summary>
-    /// A component of which one copy serves the whole game, kept across scene loads. Reading
-    /// instance finds the live one, or one in the scene, or makes a new GameObject named after T.
+    /// A component of which one copy serves its scene. Reading instance finds the live one, or one
+    /// in the scene, or makes a new GameObject named after T.
     /// </summary>
     public abstract class Singleton<T> : MonoBehaviour where T : Singleton<T>
     {
@@ -36,8 +36,6 @@ namespace SolreVio
             {
                 _instance = (T)this;
             }
-
-            DontDestroyOnLoad(gameObject);
 
             Setup();
         }
