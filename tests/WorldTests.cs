@@ -217,6 +217,23 @@ namespace SolreVio.Tests
         }
 
         [Fact]
+        public void ObjectiveOfACarriedTargetHidesAndShowsWithItsRoomsLights()
+        {
+            ObjectiveTeamContainer room = Room(true);
+            Objective objective = AddObjective(room, Chair(), new Vector3(3f, 0f, 4f));
+            StartGame();
+            PlayerController player = Spawn(0, Left, new Vector3(3f, 0f, 2.5f));
+            Frames(1);
+            Use(player, Spawned()[0]);
+            Assert.True(objective.grow.grow);
+
+            room.GetComponent<RoomLight>().ToggleLight();
+            Assert.False(objective.grow.grow);
+            room.GetComponent<RoomLight>().ToggleLight();
+            Assert.True(objective.grow.grow);
+        }
+
+        [Fact]
         public void GoalSpawnerDressesTheGoalInTheSpawnObjectsMaterialsAndPlacesItUnderTheGrid()
         {
             Material wood = new Material { name = "Wood" }, cloth = new Material { name = "Cloth" };

@@ -78,6 +78,7 @@ public class Objective : MonoBehaviour {
     // event for light switching on/off
     private void VisibilityToggle(bool visible) {
         this.visible = visible;
+        CheckGrow();
     }
 
 
@@ -207,5 +208,6 @@ public class Objective : MonoBehaviour {
             snappedObject.DropClaim(team.team);
             snappedObject = null;
         }
+        CheckGrow();
     }
 }
