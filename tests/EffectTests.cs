@@ -66,7 +66,7 @@ namespace SolreVio.Tests
             var spark = Pooled("Spark");
 
             var flash = Asset<ObjectEffect_ScreenFlash>("FX-Flash");
-            flash.reactions = One(new ObjectEffect_ScreenFlashReaction { eventType = appear, color = Color.red, flashTime = 0.5f });
+            flash.reactions = One(new ObjectEffect_ScreenFlashReaction { eventType = appear, color = Color.yellow, flashTime = 0.5f });
             var shake = Asset<ObjectEffect_ScreenShake>("FX-Shake");
             shake.reactions = One(new ObjectEffect_ScreenShakeReaction { eventType = appear, shakeStrength = new RandomFloat { min = 1, max = 1 } });
             var sound = Asset<ObjectEffect_Sound>("FX-Sound");
@@ -80,9 +80,9 @@ namespace SolreVio.Tests
             var trigger = crate.AddComponent<EffectTrigger_Appear>();
             crate.SetActive(true);
 
-            Assert.Equal(Color.red, image.color);
+            Assert.Equal(Color.yellow, image.color);
             var sparkCopy = spark.pool.instance[0].transform;
-            Assert.True(Vector3.Distance(new Vector3(2, 0, 0), sparkCopy.position) < 1e-4f);
+            Assert.True((new Vector3(2, 0, 0) - sparkCopy.position).magnitude < 1e-4f);
             Assert.True(sparkCopy.rotation == crate.transform.rotation);
             Frames(1);
             Assert.NotEqual(Vector3.zero, camera.transform.localPosition);
@@ -95,7 +95,7 @@ namespace SolreVio.Tests
             var source = Object.FindObjectOfType<AudioSource>();
             Assert.True(source.isPlaying);
             Assert.Equal(0.5f, source.volume);
-            Assert.True(Vector3.Distance(crate.transform.position, source.transform.position) < 1e-4f);
+            Assert.True((crate.transform.position - source.transform.position).magnitude < 1e-4f);
             Assert.Equal(1, Spawned(spark));
         }
 
@@ -184,7 +184,7 @@ namespace SolreVio.Tests
 
         static void Hit(GameObject go, float speed, params ContactPoint[] contacts)
         {
-            go.SendMessage("OnCollisionEnter", new Collision(null, null, new Vector3(0, -speed, 0), contacts));
+            go.SendMessage("OnCollisionEnter", new Collision(null, new Vector3(0, -speed, 0), contacts));
         }
 
         [Fact]
@@ -202,12 +202,12 @@ namespace SolreVio.Tests
             Assert.Null(Object.FindObjectOfType<AudioSource>());
             Assert.Equal(Vector3.zero, camera.transform.localPosition);
 
-            Hit(crate, 6, top, new ContactPoint(new Vector3(1, 0, 0), Vector3.right));
+            Hit(crate, 6, top, new ContactPoint(new Vector3(1, 0, 0), new Vector3(1, 0, 0)));
             Assert.Equal(2, Spawned(effect));
             Transform first = effect.pool.instance[0].transform, second = effect.pool.instance[1].transform;
             Assert.Equal(new Vector3(0, 1, 0), first.position);
             Assert.Equal(Vector3.one * 2, first.localScale);
-            Assert.True(second.rotation == Quaternion.LookRotation(Vector3.left));
+            Assert.True(second.rotation == Quaternion.LookRotation(new Vector3(-1, 0, 0)));
             var sound = Object.FindObjectOfType<AudioSource>();
             Assert.Equal(0.5f, sound.volume, 5);
             Assert.Equal(1.5f, sound.pitch, 5);

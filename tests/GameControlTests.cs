@@ -302,12 +302,12 @@ namespace SolreVio.Tests
             Frames(15);
             Assert.Equal(15f, cam.transform.localEulerAngles.y, 3);
             Assert.Equal(20f, cam.transform.localEulerAngles.x, 3);
-            Assert.Equal(0f, Vector3.Distance(Vector3.forward, sign.transform.forward), 4);
+            Assert.Equal(0f, (Vector3.forward - sign.transform.forward).magnitude, 4);
 
             cam.transform.position = new Vector3(-10f, 0f, 0f);
             Frames(30);
             Assert.Equal(5f, cam.transform.localEulerAngles.y, 3);
-            Assert.Equal(0f, Vector3.Distance(Vector3.left, sign.transform.forward), 4);
+            Assert.Equal(0f, (new Vector3(-1f, 0f, 0f) - sign.transform.forward).magnitude, 4);
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 
 namespace SolreVio.Tests
 {
-    /// <summary>The game scene (DESIGN.md 5): teams, GameplayController, PlayerManager with the player prefab,
+    /// <summary>The game scene, as the game's scene file holds it: teams, GameplayController, PlayerManager with the player prefab,
     /// both grids, two objective containers. Built switched off, then activated; frame 1 runs Start (setup).</summary>
     public abstract class GameWorldTest : WorldTest
     {
@@ -23,8 +23,8 @@ namespace SolreVio.Tests
 
         protected GameWorldTest()
         {
-            Left = Team("Left", Color.red, 1);
-            Right = Team("Right", Color.blue, 2);
+            Left = Team("Left", new Color(1f, 0f, 0f), 1);
+            Right = Team("Right", new Color(0f, 0f, 1f), 2);
             Characters = new[] { Character("A"), Character("B"), Character("C") };
             PlayerPrefab = BuildPlayerPrefab();
 

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace SolreVio.Tests
 {
-    /// <summary>The players: match, controllers, control, interaction, carrying, team map, flashlight (DESIGN.md 7).</summary>
+    /// <summary>The players: match, controllers, control, interaction, carrying, team map, flashlight.</summary>
     public class PlayerTests : GameWorldTest
     {
         static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)

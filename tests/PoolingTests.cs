@@ -16,7 +16,7 @@ namespace SolreVio.Tests
             Child("Part", prefab.transform).layer = 6;
             DemoObj demo = prefab.AddComponent<DemoObj>();
             demo.spriteRender = prefab.AddComponent<SpriteRenderer>();
-            demo.spriteRender.color = Color.red;
+            demo.spriteRender.color = Color.yellow;
             demo.pool = pool;
             Engine.Set(pool, "_poolPrefab", demo);
             Engine.Set(pool, "_maxPoolSize", max);
@@ -44,11 +44,11 @@ namespace SolreVio.Tests
             Assert.Equal("ObjectPools", pool.transform.parent.name);
             Assert.Same(pool.transform, obj.transform.parent);
             Frames(60);
-            Assert.Equal(0f, Vector3.Distance(new Vector3(4f, 2f, 0f), obj.transform.position), 3);
+            Assert.Equal(0f, (new Vector3(4f, 2f, 0f) - obj.transform.position).magnitude, 3);
 
             obj.gameObject.layer = 0;
             obj.transform.GetChild(0).gameObject.layer = 0;
-            obj.spriteRender.color = Color.blue;
+            obj.spriteRender.color = Color.white;
             obj.ReturnToPool();
             Assert.False(obj.gameObject.activeSelf);
             Assert.Equal(0, pool.activeAmount);
@@ -59,7 +59,7 @@ namespace SolreVio.Tests
             Assert.Equal(1, pool.count);
             Assert.Equal(5, again.gameObject.layer);
             Assert.Equal(6, again.transform.GetChild(0).gameObject.layer);
-            Assert.Equal(Color.red, again.spriteRender.color);
+            Assert.Equal(Color.yellow, again.spriteRender.color);
         }
 
         [Fact]
@@ -138,39 +138,6 @@ namespace SolreVio.Tests
             spawner.emission = 1f;
             Frames(1, 2.5f);
             Assert.Equal(new[] { 5, 5 }, new[] { pool.activeAmount, pool.count });
-        }
-
-        [Fact]
-        public void TimerRunsOutStopsThenCallsBackAndLoopsOnlyWhenAsked()
-        {
-            TimerValue timer = new TimerValue { time = 1f };
-            List<bool> doneWhileRunning = new List<bool>();
-            timer.Run(() =>
-            {
-                doneWhileRunning.Add(timer.isRunning);
-                if (doneWhileRunning.Count == 1) { timer.Run(0.5f, () => doneWhileRunning.Add(timer.isRunning)); }
-            }, false);
-
-            timer.Update(0.6f);
-            Assert.Empty(doneWhileRunning);
-            timer.Update(0.6f);
-            Assert.True(timer.isRunning);
-            timer.Update(0.5f);
-            timer.Update(5f);
-            Assert.Equal(new[] { false, false }, doneWhileRunning);
-            Assert.False(timer.isRunning);
-
-            int loops = 0;
-            timer.Run(() => loops++, true);
-            timer.Update(1f);
-            timer.Update(1f);
-            Assert.True(timer.isRunning);
-            timer.Stop();
-            timer.Update(5f);
-            timer.Run(0.5f, () => loops += 10);
-            timer.Stop();
-            timer.Update(5f);
-            Assert.Equal(2, loops);
         }
     }
 }

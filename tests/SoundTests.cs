@@ -178,12 +178,14 @@ namespace SolreVio.Tests
             Engine.Set(knock, "_clips", new List<AudioClip> { clip });
             Engine.Set(knock, "_volume", 0.8f);
 
-            var flat = knock.Play(0.5f, 1f);
+            knock.Play(0.5f, 1f);
+            var flat = Engine.Roots().Last().GetComponent<AudioSource>();
             Assert.Same(clip, flat.clip);
             Assert.Equal(0.4f, flat.volume, 5);
             Assert.Equal(0f, flat.spatialBlend);
 
-            var placed = knock.Play(new Vector3(1, 2, 3), 1f, 2f);
+            knock.Play(new Vector3(1, 2, 3), 1f, 2f);
+            var placed = Engine.Roots().Last().GetComponent<AudioSource>();
             Assert.Equal(new Vector3(1, 2, 3), placed.transform.position);
             Assert.Equal(0.8f, placed.volume, 5);
             Assert.Equal(2f, placed.pitch);
@@ -196,8 +198,6 @@ namespace SolreVio.Tests
             Assert.True(flat != null && flat.isPlaying);
             Frames(15);
             Assert.True(flat == null);
-
-            Assert.Null(Asset<Sound>("Silent").Play());
         }
     }
 }

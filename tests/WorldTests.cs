@@ -18,7 +18,7 @@ namespace SolreVio.Tests
             GameObject other = new GameObject("Other");
             Rigidbody rb = body ? other.AddComponent<Rigidbody>() : null;
             if (body) { rb.mass = 2f; }
-            Collision hit = new Collision(other.AddComponent<BoxCollider>(), rb, new Vector3(speed, 0f, 0f), new ContactPoint[0]);
+            Collision hit = new Collision(rb, new Vector3(speed, 0f, 0f), new ContactPoint[0]);
             snapped.gameObject.SendMessage("OnCollisionEnter", hit);
         }
 

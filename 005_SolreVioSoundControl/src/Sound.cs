@@ -1,7 +1,6 @@
 namespace SolreVio.SoundControl {
 	using System.Collections.Generic;
 	using UnityEngine;
-	using UnityEngine.Audio;
 
 	/// <summary>
 	/// A sound effect asset: each play picks one of its clips at random and plays it once on a new
@@ -12,29 +11,29 @@ namespace SolreVio.SoundControl {
 		/// <summary>
 		/// Plays without position, heard the same everywhere.
 		/// </summary>
-		public AudioSource Play() {
-			return PlayClip(Vector3.zero,false,1,1);
+		public void Play() {
+			PlayClip(Vector3.zero,false,1,1);
 		}
 
-		public AudioSource Play(float volumeMod,float pitchMod) {
-			return PlayClip(Vector3.zero,false,volumeMod,pitchMod);
+		public void Play(float volumeMod,float pitchMod) {
+			PlayClip(Vector3.zero,false,volumeMod,pitchMod);
 		}
 
 		/// <summary>
 		/// Plays fully 3D at the position.
 		/// </summary>
-		public AudioSource Play(Vector3 position,float volumeMod,float pitchMod) {
-			return PlayClip(position,true,volumeMod,pitchMod);
+		public void Play(Vector3 position,float volumeMod,float pitchMod) {
+			PlayClip(position,true,volumeMod,pitchMod);
 		}
 
 		/// <summary>
-		/// Returns the playing source, or null when there is no clip to play.
+		/// With no clip to play, only a warning is logged.
 		/// </summary>
-		protected AudioSource PlayClip(Vector3 position,bool spatial,float volumeMod,float pitchMod) {
+		protected void PlayClip(Vector3 position,bool spatial,float volumeMod,float pitchMod) {
 			AudioClip clip=_clips.Count>0 ? _clips[Random.Range(0,_clips.Count)] : null;
 			if (clip==null) {
 				Debug.LogWarning("Sound "+name+" has no clip to play!");
-				return null;
+				return;
 			}
 
 			GameObject soundObject=new GameObject("Sound "+name);
@@ -45,13 +44,11 @@ namespace SolreVio.SoundControl {
 			source.clip=clip;
 			source.volume=_volume*volumeMod;
 			source.pitch=pitch;
-			source.outputAudioMixerGroup=_output;
 			source.spatialBlend=spatial ? 1 : 0;
 			source.Play();
 
 			// Pitch scales the playback speed, e.g. a 2 second clip at pitch 2 ends after 1 second.
 			Destroy(soundObject,clip.length/Mathf.Abs(pitch));
-			return source;
 		}
 
 		#region - DATA -
@@ -69,10 +66,6 @@ namespace SolreVio.SoundControl {
 		[SerializeField]
 		[Tooltip("Base pitch of this sound.")]
 		protected float _pitch=1f;
-		/// <summary> Set whether the sound should play through an Audio Mixer first or directly to the Audio Listener. </summary>
-		[SerializeField]
-		[Tooltip("Set whether the sound should play through an Audio Mixer first or directly to the Audio Listener.")]
-		protected AudioMixerGroup _output;
 
 		#endregion
 	}

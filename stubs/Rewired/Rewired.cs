@@ -21,7 +21,7 @@ namespace Rewired
             internal PlayerHelper() { }
             public Player GetPlayer(int id)
             {
-                if (!playerList.TryGetValue(id, out var p)) playerList[id] = p = new Player(id);
+                if (!playerList.TryGetValue(id, out var p)) playerList[id] = p = new Player();
                 return p;
             }
         }
@@ -64,8 +64,6 @@ namespace Rewired
     {
         class State { public float value; public int downFrame = -1, upFrame = -1; }
         readonly Dictionary<string, State> actions = new Dictionary<string, State>();
-        internal Player(int id) { this.id = id; }
-        public int id { get; }
 
         // Down and up hold in the frame after the change: the frame counter goes up at the start of each step.
         internal void Set(string name, float value)
@@ -77,7 +75,6 @@ namespace Rewired
         }
 
         State Get(string name) => actions.TryGetValue(name, out var a) ? a : null;
-        public bool GetButton(string actionName) => GetAxis(actionName) != 0f;
         public bool GetButtonDown(string actionName) => Get(actionName)?.downFrame == UnityEngine.Time.frameCount;
         public bool GetButtonUp(string actionName) => Get(actionName)?.upFrame == UnityEngine.Time.frameCount;
         public float GetAxis(string actionName) => Get(actionName)?.value ?? 0f;

@@ -104,12 +104,10 @@ namespace UnityEngine
     /// <summary>A sprite asset (the host makes blank ones).</summary>
     public class Sprite : Object { }
 
-    /// <summary>A light: colour, range.</summary>
+    /// <summary>A light: range.</summary>
     public class Light : Behaviour
     {
-        [SerializeField] Color m_Color = Color.white;
         [SerializeField] float m_Range = 10f;
-        public Color color { get => m_Color; set => m_Color = value; }
         public float range { get => m_Range; set => m_Range = value; }
     }
 
@@ -196,23 +194,19 @@ namespace UnityEngine
         public Vector3 normal { get; }
     }
 
-    /// <summary>What OnCollisionEnter receives: the other collider and body, the speed between them, the contacts.</summary>
+    /// <summary>What OnCollisionEnter receives: the other body, the speed between them, the contacts.</summary>
     public class Collision
     {
-        public Collision(Collider collider, Rigidbody rigidbody, Vector3 relativeVelocity, ContactPoint[] contacts)
+        public Collision(Rigidbody rigidbody, Vector3 relativeVelocity, ContactPoint[] contacts)
         {
-            this.collider = collider;
             this.rigidbody = rigidbody;
             this.relativeVelocity = relativeVelocity;
             this.contacts = contacts ?? new ContactPoint[0];
         }
-        public Collider collider { get; }
         public Rigidbody rigidbody { get; }
         public Vector3 relativeVelocity { get; }
         public ContactPoint[] contacts { get; }
         public int contactCount => contacts.Length;
-        public GameObject gameObject => collider != null ? collider.gameObject : rigidbody != null ? rigidbody.gameObject : null;
-        public Transform transform => gameObject != null ? gameObject.transform : null;
     }
 
     /// <summary>A particle effect: playing or not.</summary>
@@ -221,7 +215,6 @@ namespace UnityEngine
         [NonSerialized] bool m_Playing;
         public bool isPlaying => m_Playing;
         public void Play() => m_Playing = true;
-        public void Stop() => m_Playing = false;
     }
 
     /// <summary>Plays a clip; it counts as playing until stopped or, unlooped, until the clip's length at its pitch has passed.</summary>
@@ -234,7 +227,6 @@ namespace UnityEngine
         [SerializeField] float m_PanStereo;
         [SerializeField] float m_SpatialBlend;
         [SerializeField] AudioMixerGroup m_Output;
-        [SerializeField] bool m_PlayOnAwake = true;   // stored only
         [NonSerialized] bool m_Started;
         [NonSerialized] float m_StartTime;
         public AudioClip clip { get => m_Clip; set => m_Clip = value; }
@@ -244,7 +236,6 @@ namespace UnityEngine
         public float panStereo { get => m_PanStereo; set => m_PanStereo = value; }
         public float spatialBlend { get => m_SpatialBlend; set => m_SpatialBlend = value; }
         public AudioMixerGroup outputAudioMixerGroup { get => m_Output; set => m_Output = value; }
-        public bool playOnAwake { get => m_PlayOnAwake; set => m_PlayOnAwake = value; }
         // Without a clip there is nothing to play.
         public void Play() { m_Started = clip != null; m_StartTime = Time.unscaledTime; }
         public void Stop() => m_Started = false;
@@ -252,18 +243,13 @@ namespace UnityEngine
             && (loop || pitch == 0f || Time.unscaledTime - m_StartTime < clip.length / Math.Abs(pitch));
     }
 
-    /// <summary>A sound clip: sample count, rate and channels (no sample data).</summary>
+    /// <summary>A sound clip: its length (no sample data).</summary>
     public class AudioClip : Object
     {
-        [SerializeField] int m_Samples;
-        [SerializeField] int m_Frequency;
-        [SerializeField] int m_Channels;
-        public int samples => m_Samples;
-        public int frequency => m_Frequency;
-        public int channels => m_Channels;
-        public float length => m_Frequency > 0 ? m_Samples / (float)m_Frequency : 0f;
+        [SerializeField] float m_Length;
+        public float length => m_Length;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip { name = name, m_Samples = lengthSamples, m_Channels = channels, m_Frequency = frequency };
+            => new AudioClip { name = name, m_Length = frequency > 0 ? lengthSamples / (float)frequency : 0f };
     }
 
     /// <summary>Editor drawing helpers; draw nothing here.</summary>
@@ -282,7 +268,7 @@ namespace UnityEngine.Audio
 
 namespace UnityEngine.Rendering
 {
-    public enum ShadowCastingMode { Off, On, TwoSided, ShadowsOnly }
+    public enum ShadowCastingMode { Off, On }
 
     /// <summary>Sorts a group of renderers as one.</summary>
     public class SortingGroup : Behaviour
