@@ -116,6 +116,9 @@ namespace SolreVio.Tests
                 Frames(30);
                 Assert.Equal(4, prefab.pool.instance.count);
             }
+            DemoObj capped = DemoPrefab(max: 1, overFlow: false);
+            capped.Create();
+            Assert.Null(capped.Create());
         }
 
         [Fact]

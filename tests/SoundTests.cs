@@ -155,6 +155,8 @@ namespace SolreVio.Tests
             byDepth.ToggleMusic();
             Assert.False(MusicManager.GetPlayerWithDepth(5).inUse);
             Assert.Equal(new[] { 1f, 1f }, Volumes(track));
+            Assert.False(MusicManager.GetPlayerWithDepth(5).GetMusicLayerActive(1));
+            MusicManager.GetPlayerWithDepth(5).SetMusicLayerFill(1);
         }
 
         [Fact]

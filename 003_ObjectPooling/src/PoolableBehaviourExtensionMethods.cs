@@ -37,8 +37,8 @@ public static class PoolableBehaviourExtensionMethods
 	/// </summary>
 	public static T Create<T>(this T original, Vector3 position, Quaternion rotation, Vector3 scale) where T : PoolableBehaviour
 	{
-		// Without a pool asset there is nowhere to pull from, so the caller gets null and must
-		// check for it.
+		// Without a pool asset there is nowhere to pull from, and a full pool without overflow
+		// refuses the pull, so the caller gets null and must check for it.
 		if (original.pool == null)
 		{
 			Debug.LogWarning("Warning! PoolBehaviour " + original.gameObject.name + " does not have a pool asset referenced.");
@@ -46,6 +46,10 @@ public static class PoolableBehaviourExtensionMethods
 		}
 
 		T objBehaviour = original.pool.instance.Pull<T>(original);
+		if (objBehaviour == null)
+		{
+			return objBehaviour;
+		}
 		objBehaviour.transform.position = position;
 		objBehaviour.transform.rotation = rotation;
 		// The scale argument multiplies the prefab's own scale, so passing Vector3.one keeps the

@@ -65,7 +65,9 @@ namespace SolreVio.SoundControl {
 		}
 
 		public bool GetMusicLayerActive(int layer) {
-			// For single-layer tracks every layer index reports whether the player is in use.
+			// For single-layer tracks every layer index reports whether the player is in use; an idle
+			// player has no active layers.
+			if (activeTrack==null) { return false; }
 			if (activeTrack.singleLayer) {
 				return inUse;
 			}
@@ -80,10 +82,10 @@ namespace SolreVio.SoundControl {
 		}
 
 		/// <summary>
-		/// Unknown layer indexes and single-layer tracks are ignored.
+		/// Unknown layer indexes, single-layer tracks and an idle player are ignored.
 		/// </summary>
 		public void SetMusicLayer(int layer,bool active,MusicCrossFadeTime crossFadeTime = null) {
-			if (activeTrack.singleLayer) {
+			if (activeTrack==null || activeTrack.singleLayer) {
 				return;
 			}
 
@@ -96,7 +98,7 @@ namespace SolreVio.SoundControl {
 		}
 
 		public void SetMusicLayerFill(int layer,MusicCrossFadeTime crossFadeTime = null) {
-			if (activeTrack.singleLayer) {
+			if (activeTrack==null || activeTrack.singleLayer) {
 				return;
 			}
 

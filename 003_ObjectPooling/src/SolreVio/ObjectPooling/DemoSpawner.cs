@@ -32,7 +32,10 @@ namespace SolreVio.ObjectPooling
             if (spawnObject != null)
             {
                 DemoObj obj = spawnObject.Create(transform.position);
-                obj.transform.position = transform.position;
+                if (obj != null)
+                {
+                    obj.transform.position = transform.position;
+                }
             }
         }
     }

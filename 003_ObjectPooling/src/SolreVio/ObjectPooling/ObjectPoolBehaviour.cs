@@ -47,7 +47,7 @@ namespace SolreVio.ObjectPooling
             base.OnDestroy();
             for (int i = 0; i < pool.Count; i++)
             {
-                Destroy(pool[i]);
+                Destroy(pool[i].gameObject);
             }
         }
 
@@ -194,8 +194,11 @@ namespace SolreVio.ObjectPooling
             if (pool.Contains(poolObj))
             {
                 pool.Remove(poolObj);
-                // This decrements even when the destroyed object was idle in the pool.
-                activeAmount--;
+                // Only an object that was handed out counts as active.
+                if (poolObj.gameObject.activeSelf)
+                {
+                    activeAmount--;
+                }
             }
         }
 
