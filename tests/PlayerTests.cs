@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using cakeslice;
 using Rewired;
 using SolreVio.GameControl;
@@ -34,10 +35,13 @@ namespace SolreVio.Tests
             Frames(1);
             Assert.Same(first, Manager.GetPlayerWithKey(0));
             Assert.Equal(4, Engine.Roots().Count(g => g.name == "Player(Clone)"));
+            UnityEngine.Object.Destroy(Manager.GetPlayerWithKey(3).gameObject);
 
             Frames(30);
             Assert.Equal(GameController.GameState.ended, Game.currentState);
             Assert.Equal(0f, Game.timeLeft);
+            Delegate ended = (Delegate)typeof(GameController).GetField("onEndGame", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            Assert.DoesNotContain(ended.GetInvocationList(), d => d.Target is PlayerController p && p == null);
         }
 
         [Fact]
@@ -147,14 +151,16 @@ namespace SolreVio.Tests
             PlayerController player = Spawn(0, Left);
             PickupableObject box = Target("Box", new Vector3(0f, 0f, 1f), false, false, "ET-PlayerInteract");
             InteractableObject interactable = box.GetComponent<InteractableObject>();
-            int hovers = 0, interacts = 0;
+            int hovers = 0, interacts = 0, offs = 0;
             interactable.onHoverOn += p => hovers++;
+            interactable.onHoverOff += p => offs++;
             interactable.onInteract += p => interacts++;
             Frames(1);
             Touch(player, box.collision);
             Assert.Equal(1, hovers);
 
             interactable.locked = true;
+            Assert.Equal(1, offs);
             interactable.Interact(player.Interaction);
             Press(0, "Interact");
             interactable.locked = false;
@@ -223,6 +229,7 @@ namespace SolreVio.Tests
 
             Touch(player, thrown.collision);
             tester.Interact();
+            player.Carry.onReleased += o => Assert.NotNull(o);
             tester.Toss();
             Assert.Null(player.Carry.heldObject);
             Assert.False(thrown.body.isKinematic);

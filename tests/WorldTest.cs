@@ -19,8 +19,8 @@ namespace SolreVio.Tests
         public void Dispose() { Clear(); }
 
         /// <summary>
-        /// As a new run of the program: the static game events go back to their declared empty handler, since
-        /// some scripts never unsubscribe (PlayerController's onEndGame) and would reach into the next test.
+        /// As a new run of the program: the static game events go back to their declared empty handler, so no
+        /// handler left by a test reaches into the next.
         /// </summary>
         static void Clear()
         {

@@ -76,6 +76,7 @@ namespace SolreVio.Tests
             Assert.False(b.snapped);
 
             Hit(a, 4f);
+            Hit(a, 4f);
             Assert.False(a.snapped || a.body.isKinematic);
             Near(new Vector3(4f, 0f, 0f), a.body.velocity);
             Assert.True(b.AttemptSnap(new Vector3(1.6f, 0f, 1.4f)));
@@ -158,11 +159,13 @@ namespace SolreVio.Tests
         public void OnlyTheClaimingInstanceReleasesAClaimAndKnockingItOffDropsIt()
         {
             TargetHomeObject chair = Chair();
-            AddObjective(LeftObjectives, chair, new Vector3(3f, 0f, 4f));
+            Objective spot = AddObjective(LeftObjectives, chair, new Vector3(3f, 0f, 4f));
             AddObjective(LeftObjectives, chair, new Vector3(8f, 0f, 8f));
             TargetHomeObject a = Spawned()[0], b = Spawned()[1];
+            spot.UpdateMap(true);
 
             Assert.True(a.snap.AttemptSnap(new Vector3(3.2f, 0f, 3.9f)));
+            Assert.False(spot.grow.grow);
             Assert.True(b.snap.AttemptSnap(new Vector3(5f, 0f, 5f)));
             b.snap.EndSnap();
             Assert.Equal(new[] { a.scoring }, Left.scoreObjects);

@@ -96,13 +96,13 @@ public class InteractableObject : MonoBehaviour {
 
     private void RemoveAllHovers() {
         if (hoveringPlayers != null) {
-            // Iterate over a copy and swap in a fresh list first, because StopHover may call back
-            // into HoverOff and change the list during the loop.
+            // Iterate over a copy, because HoverOff (also when StopHover calls back into it)
+            // changes the list during the loop.
             List<PlayerInteractController> temp = new List<PlayerInteractController>(hoveringPlayers);
-            hoveringPlayers = new List<PlayerInteractController>();
             
             for (int i = 0; i < temp.Count; i++) {
                 temp[i].StopHover(this);
+                HoverOff(temp[i]);
             }
         }
     }

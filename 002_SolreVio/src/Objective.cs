@@ -73,6 +73,10 @@ public class Objective : MonoBehaviour {
     private void OnDestroy() {
         // unregister from the manager
         ObjectiveManager.instance.UnregisterObjective(this);
+        // and stop following the room's lights
+        if (roomLight != null) {
+            roomLight.onLightToggle -= VisibilityToggle;
+        }
     }
 
     // event for light switching on/off
@@ -198,6 +202,7 @@ public class Objective : MonoBehaviour {
             snappedObject = instance;
             snappedObject.ClaimBy(team.team);
             snappedObject.RotateToMatch(transform.rotation);
+            CheckGrow();
         }
     }
 

@@ -154,6 +154,11 @@ public class PlayerCarryController : MonoBehaviour {
     /// starts from scratch.
     /// </summary>
     public void ObjectReleased () {
+        // Throw has already released it when ThrowObject calls this again.
+        if (heldObject == null) {
+            return;
+        }
+
         PickupableObject releasedObject = heldObject;
         heldObject = null;
         pickupCollisionBox.enabled = false;

@@ -54,7 +54,7 @@ public class PlayerController : MonoBehaviour
         Input = GetComponent<PlayerInput>();
         Texture = GetComponent<PlayerTextureController>();
 
-        // Subscribed here and never removed in OnDestroy, so the handler outlives this object.
+        // Subscribed here and removed in OnDestroy, so the static event does not outlive this object.
         GameController.onEndGame += StopMotions;
     }
 
@@ -67,6 +67,7 @@ public class PlayerController : MonoBehaviour
 
     private void OnDestroy()
     {
+        GameController.onEndGame -= StopMotions;
         // The manager may already be destroyed during scene teardown, so unregistering is skipped
         // then.
         if (PlayerManager.instance != null)

@@ -92,7 +92,7 @@ public class SnappableObject : MonoBehaviour {
     }
 
     private void OnCollisionEnter (Collision collision) {
-        if (collision.rigidbody != null) {
+        if (snapped && collision.rigidbody != null) {
             // Speed times the other body's mass. For example, 4 m/s times 2 kg gives 8; if that
             // exceeds breakSnapThreshold the snap breaks.
             float impactMass = collision.relativeVelocity.magnitude * collision.rigidbody.mass;
