@@ -106,6 +106,13 @@ namespace SolreVio.Tests
                 Assert.Equal(State.closed, game.currentState);
                 game.SetupGame();
                 Assert.Equal("end,setup,start,end,setup,close,open,setup", events.Take());
+
+                game.StartGame(); game.PauseGame(); game.RestartGame();
+                events.confirms[1]();
+                Assert.Equal(State.setup, game.currentState);
+                game.StartGame(); game.PauseGame(); game.CloseGame();
+                events.confirms[2]();
+                Assert.Equal("start,pause,unpaused,end,setup,start,pause,unpaused,end,close", events.Take());
             }
         }
 
@@ -170,6 +177,9 @@ namespace SolreVio.Tests
                 events.confirms[0]();
                 Frames(6);
                 Assert.Equal(0.3f, Time.timeScale, 4);
+                game.PauseGame();
+                game.UnpauseGame();
+                events.confirms[1]();
                 Frames(30);
                 Assert.Equal(0.5f, Time.timeScale);
             }

@@ -16,6 +16,11 @@ namespace SolreVio
         private float morphSpeed;
 
         /// <summary>
+        /// The scale a running morph is heading for, else the scale now.
+        /// </summary>
+        public static float targetScale { get { return instance.morphing ? instance.targetTimeScale : Time.timeScale; } }
+
+        /// <summary>
         /// speed is time scale per unscaled second, e.g. 2 takes half a second from 1 to 0.
         /// </summary>
         public static void MorphTimeScale(float target, float speed)

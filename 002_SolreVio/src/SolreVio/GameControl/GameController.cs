@@ -31,6 +31,7 @@ public class GameController : SingletonBehaviour<GameController>
     protected bool gamePaused;
     protected int unpauseConfirmsLeft;
     protected EventArgs endingArgs;
+    protected Action afterEnding;
 
     public bool openOnStart = true;
 
@@ -117,6 +118,7 @@ public class GameController : SingletonBehaviour<GameController>
         else if (currentState == GameState.playing || currentState == GameState.ended)
         {
             RestartGame();
+            if (endingGame) { afterEnding = StartGame; return; }
         }
 
         StartedGame();
@@ -183,11 +185,15 @@ public class GameController : SingletonBehaviour<GameController>
         gamePaused = false;
         onUnpausedGame();
 
-        // An EndGame requested while paused finishes here, after the unpause events.
+        // An EndGame requested while paused finishes here, after the unpause events, and then the
+        // start, restart, open or close that asked for it goes on.
         if (endingGame)
         {
             EndGame(endingArgs);
             endingGame = false;
+            Action then = afterEnding;
+            afterEnding = null;
+            then?.Invoke();
         }
     }
 
@@ -227,6 +233,7 @@ public class GameController : SingletonBehaviour<GameController>
         if (currentState == GameState.playing)
         {
             EndGame();
+            if (endingGame) { afterEnding = RestartGame; return; }
         }
         
         if (currentState == GameState.ended)
@@ -255,6 +262,7 @@ public class GameController : SingletonBehaviour<GameController>
         if (currentState == GameState.playing)
         {
             EndGame();
+            if (endingGame) { afterEnding = OpenGame; return; }
             ClearGame();
         }
 
@@ -270,6 +278,7 @@ public class GameController : SingletonBehaviour<GameController>
         if (currentState == GameState.playing)
         {
             EndGame();
+            if (endingGame) { afterEnding = CloseGame; return; }
             ClearGame();
         }
 

@@ -25,8 +25,9 @@ public class GameController_PauseTime : MonoBehaviour
     protected void PauseGame ()
     {
         Debug.Log("What the fuck");
-        // Stores the scale in effect at pause, so unpausing restores that value rather than 1.
-        originalTimeScale = Time.timeScale;
+        // Stores the scale in effect at pause (the one a running morph heads for), so unpausing
+        // restores that value rather than 1.
+        originalTimeScale = TimeMorpher.targetScale;
         TimeMorpher.MorphTimeScale(0f, toZeroSpeed);
     }
 
