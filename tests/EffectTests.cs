@@ -159,6 +159,11 @@ namespace SolreVio.Tests
             sign.SetActive(false);
             alarm.Trigger();
             Assert.Equal(3, Spawned(spark));
+            sign.SetActive(true);
+            Object.Destroy(sign);
+            Frames(1);
+            alarm.Trigger();
+            Assert.Equal(3, Spawned(spark));
 
             var screen = new GameObject("Screen").AddComponent<ScreenBase>();
             var button = Child("Button", screen.transform);

@@ -13,6 +13,11 @@ public class EffectTrigger_GameEvent : EffectTrigger
         gameEvent.onEventTrigger += TriggerEventEffect;
     }
 
+    private void OnDestroy ()
+    {
+        gameEvent.onEventTrigger -= TriggerEventEffect;
+    }
+
     private void TriggerEventEffect ()
     {
         // The handler stays subscribed while inactive, so events raised then are ignored.
