@@ -39,8 +39,10 @@ namespace SolreVio.Tests
         public void DataListKeepsMatchesAnimatesRemovalReusesRowsAndShowsEmpty()
         {
             DemoListItem x = Item("x"), y = Item("y"), z = Item("z");
+            x.icon = new Sprite();
             DemoListController list = DemoList(x, y, z);
             DemoListElement[] rows = Rows(list);
+            Assert.Equal(x.icon, rows[0].iconImage.sprite);
             Assert.Equal(new[] { "x", "y", "z" }, rows.Select(r => r.nameText.text));
             Assert.False(list.noItemsIndicator.activeSelf);
             Frames(20);
@@ -67,6 +69,12 @@ namespace SolreVio.Tests
             Frames(20);
             Assert.True(list.noItemsIndicator.activeSelf);
             Assert.Empty(Rows(list));
+
+            int done = 0;
+            rows[0].SetListElement(0, x);
+            rows[0].StartRemove(() => { rows[0].SetListElement(0, y); rows[0].StartRemove(() => done++); }); // reused and removed again
+            Frames(30);
+            Assert.True(done == 1 && !rows[0].gameObject.activeSelf);
         }
 
         [Fact]
@@ -164,8 +172,8 @@ namespace SolreVio.Tests
             fill.fillClockwise = false;
             fill.fillOrigin = (int)Image.Origin360.Right;
             bar.SetValue(25);
-            Assert.Equal(90f, end.localEulerAngles.z, 3);
-            Assert.Equal(180f, start.localEulerAngles.z, 3);
+            Assert.Equal(270f, end.localEulerAngles.z, 3);
+            Assert.Equal(0f, start.localEulerAngles.z % 360f, 3);
         }
 
         [Fact]

@@ -58,6 +58,7 @@ namespace SolreVio.Tests
             var layerBack = Nav(p, NavigationType.previous);
             layerBack.previousNavigation = PreviousNavigationType.targetLayer;
             var close = Nav(p, NavigationType.close);
+            var last = Nav(c, NavigationType.next);
             ui.gameObject.AddComponent<ScreenOpenOnStart>().openScreens.Add(a);
             ui.gameObject.SetActive(true);
             Frames(1);
@@ -70,6 +71,7 @@ namespace SolreVio.Tests
             Click(globalBack); // the one below the top of the stack, on any layer
             Assert.True(b.isOpen && !c.isOpen);
             Click(open);
+            Click(last); // no later screen on its layer: nothing opens
             Click(back);
             Assert.True(b.isOpen && !c.isOpen);
             Assert.Equal(new[] { a, b }, Stack);
@@ -91,7 +93,7 @@ namespace SolreVio.Tests
         public void FadedScreensFadeOutThenInAndDeactivateOnceTransparent()
         {
             Transform ui = Ui();
-            ScreenBase a = Scr(ui, 0, true), b = Scr(ui, 0, true);
+            ScreenBase a = Scr(ui, 0, true), b = Scr(ui, 0, true), p = Scr(ui, 1, true), r = Scr(ui, 2);
             a.GetComponent<ScreenA_Fade>().completeCloseAtAlpha = 0.5f;
             var next = Nav(a, NavigationType.next);
             ui.gameObject.AddComponent<ScreenOpenOnStart>().openScreens.Add(a);
@@ -108,6 +110,17 @@ namespace SolreVio.Tests
             Assert.True(b.state == ScreenState.opening && gb.alpha > 0f && gb.alpha < 1f);
             Frames(40);
             Assert.True(!a.gameObject.activeSelf && ga.alpha == 0f && b.state == ScreenState.open && gb.alpha == 1f);
+
+            p.Open();
+            p.Close(); // before its fade-in took a step
+            Assert.False(p.isOpen || p.gameObject.activeSelf);
+            p.Open();
+            Frames(60);
+            p.Close();
+            ScreenSwitchControl.SwitchScreens(new List<ScreenBase> { r }, new List<ScreenBase> { b });
+            ScreenSwitchControl.OpenScreens(new List<ScreenBase> { p, b }); // ends p's close at once; b is dropped from the other
+            Frames(60);
+            Assert.True(p.isOpen && b.isOpen && r.isOpen);
         }
 
         [Fact]
@@ -144,6 +157,7 @@ namespace SolreVio.Tests
             a.lockedClosing = true; // opening b would close a
             Assert.Equal(ScreenSwitchResult.blocked, b.Open());
             Assert.Equal(ScreenSwitchResult.blocked, a.Close());
+            Assert.Equal(ScreenSwitchResult.blocked, ScreenSwitchControl.CheckCloseScreen(a));
             Assert.True(a.isOpen && !b.isOpen);
             a.lockedClosing = false;
 
@@ -174,6 +188,10 @@ namespace SolreVio.Tests
             ScreenSwitchControl.OpenScreens(new List<ScreenBase> { a, p }); // several: trimmed from the lowest of each layer
             Assert.Equal(new[] { a, p }, Stack);
             Assert.True(a.isOpen && p.isOpen && !b.isOpen && !q.isOpen);
+            b.Open(); q.Open();
+            ScreenSwitchControl.OpenScreens(new List<ScreenBase> { a, p }); // layer 0's removals shift layer 1's start
+            Assert.Equal(new[] { a, p }, Stack);
+            Assert.Equal(-1, ScreenSwitchControl.instance.navigationStack.UpdateStack(null, null));
         }
 
         [Fact]
@@ -190,6 +208,7 @@ namespace SolreVio.Tests
                 if (layer == 0 && !open.Contains(p)) { open.Add(p); }
                 return !(refuse && layer == 1);
             };
+            ScreenSwitchControl.instance.switchChecker.onScreenLayerSwitchCheck += (layer, open, close, stack) => true; // a later yes
 
             Assert.Equal(ScreenSwitchResult.blocked, a.Open());
             Assert.False(a.isOpen || p.isOpen);
@@ -197,6 +216,9 @@ namespace SolreVio.Tests
             Assert.Equal(ScreenSwitchResult.passed, a.Open());
             Assert.True(a.isOpen && p.isOpen);
             Assert.Equal(new[] { 0, 1, 0, 1 }, seen);
+            ScreenSwitchControl.instance.switchChecker.onScreenSwitchCheck += (open, close, stack) => false;
+            ScreenSwitchControl.instance.switchChecker.onScreenSwitchCheck += (open, close, stack) => true; // a later yes
+            Assert.Equal(ScreenSwitchResult.blocked, a.Close());
         }
     }
 }

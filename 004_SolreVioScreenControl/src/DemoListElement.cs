@@ -26,7 +26,7 @@ public class DemoListElement : ListElement<DemoListItem>
         base.SetListElement(i, item);   //It is important to keep track of the item, like this,
                                         //for the list logic to function properly.
         
-        if(iconImage.sprite != null)    //This does not have to be done, it is just a functionality
+        if(iconImage != null)           //This does not have to be done, it is just a functionality
         {                               //example.
             iconImage.sprite = item.icon;
         }

@@ -71,11 +71,11 @@ namespace SolreVio.ScreenControl
                 //Remove the element. It flags it as finished in the list,
                 //ready for reusal with new args.
                 gameObject.SetActive(false);
-
-                // Runs after deactivation, so a rebuild started from here can already reuse this
-                // instance.
-                onRemoveComplete();
                 isRemoving = false;
+
+                // Runs after deactivation and with the flag cleared, so a rebuild started from here
+                // can already reuse this instance, and even remove it again.
+                onRemoveComplete();
             }
         }
 

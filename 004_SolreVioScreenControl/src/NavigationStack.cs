@@ -108,6 +108,10 @@ namespace SolreVio.ScreenControl
         /// </summary>
         public int UpdateStack(List<ScreenBase> open, List<ScreenBase> close)
         {
+            if (open == null)
+            {
+                open = new List<ScreenBase>();
+            }
             int updateType = UpdateStackWithOpening(open);
             AddOpeningToStack(open);
             RemoveClosingFromStack(open, close);
@@ -176,6 +180,14 @@ namespace SolreVio.ScreenControl
                         if (stack[j].layer == layerList[i])
                         {
                             stack.RemoveAt(j);
+                            // Later layers' first indices above it shift down with the removal.
+                            for (int k = i + 1; k < firstLayer.Count; k++)
+                            {
+                                if (firstLayer[k] > j)
+                                {
+                                    firstLayer[k]--;
+                                }
+                            }
                             j--;
                         }
                     }

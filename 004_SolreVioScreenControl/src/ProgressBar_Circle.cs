@@ -63,7 +63,7 @@ namespace SolreVio.ScreenControl
                     break;
 
                 case (int)Image.Origin360.Right:
-                    startZ = 90f;
+                    startZ = 270f;
                     break;
 
                 case (int)Image.Origin360.Top:
@@ -71,7 +71,7 @@ namespace SolreVio.ScreenControl
                     break;
 
                 case (int)Image.Origin360.Left:
-                    startZ = 270f;
+                    startZ = 90f;
                     break;
             }
 

@@ -83,10 +83,11 @@ namespace SolreVio.ScreenControl
         {
             targetAlpha = 0f;
 
-            // As with opening, with nothing to fade the close is reported complete at once.
+            // As with opening, with nothing to fade the close is reported complete and finished at
+            // once.
             if(alpha == targetAlpha)
             {
-                CompleteClose();
+                FinishClose();
             }
         }
 

@@ -28,8 +28,9 @@ namespace SolreVio.ScreenControl
                                                 break;
                 case NavigationType.close: screen.Close();
                                             break;
-                // GetNextScreen returns null when there is no later sibling on the same layer.
-                case NavigationType.next: GetNextScreen().Open();
+                // GetNextScreen returns null when there is no later sibling on the same layer, and
+                // then nothing opens.
+                case NavigationType.next: GetNextScreen()?.Open();
                                             break;
                 case NavigationType.previous: switch(previousNavigation)
                                                 {

@@ -58,8 +58,11 @@ namespace SolreVio.ScreenControl
             if ((open == null || open.Count == 0) && (close == null || close.Count == 0)){
                 return ScreenSwitchResult.noChange;
             }
-            // Later checks are handed the close list, so it must not be null even when only
-            // opening.
+            // Later checks are handed both lists, so neither may be null, even when only opening
+            // or only closing.
+            if (open == null){
+                open = new List<ScreenBase>();
+            }
             if (close == null){
                 close = new List<ScreenBase>();
             }

@@ -67,9 +67,12 @@ namespace SolreVio.ScreenControl
                 int startCloseCount = totalClose.Count;
 
                 // Any handler refusing ends the whole check at once.
-                if (!onScreenSwitchCheck(totalOpen, totalClose, stack))
+                foreach (ScreenSwitchDelegate check in onScreenSwitchCheck.GetInvocationList())
                 {
-                    return false;
+                    if (!check(totalOpen, totalClose, stack))
+                    {
+                        return false;
+                    }
                 }
 
                 // If any screen objects in either open or close lists were added
@@ -115,11 +118,14 @@ namespace SolreVio.ScreenControl
 
                 for (int i = start; i < layers.Count; i++)
                 {
-                    // Every layer is still checked after a refusal, so handlers can finish
-                    // changing the lists before false is returned.
-                    if (!onScreenLayerSwitchCheck(layers[i], open, close, stack))
+                    // Every layer and handler is still checked after a refusal, so handlers can
+                    // finish changing the lists before false is returned.
+                    foreach (ScreenSwitchLayerDelegate check in onScreenLayerSwitchCheck.GetInvocationList())
                     {
-                        valid = false;
+                        if (!check(layers[i], open, close, stack))
+                        {
+                            valid = false;
+                        }
                     }
                 }
 

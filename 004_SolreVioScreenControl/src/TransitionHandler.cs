@@ -94,11 +94,12 @@ namespace SolreVio.ScreenControl
             bool closeAffected = CheckListConflicts(close, newOpen);
             bool openAffected = CheckListConflicts(open, newClose);
 
+            // Opens run only once every close is done, and an emptied close list starts them.
             if (closeAffected)
             {
                 CheckAllClosed();
             }
-            if (openAffected)
+            else if (openAffected && (close == null || close.Count == 0))
             {
                 CheckAllOpened();
             }
@@ -199,9 +200,11 @@ namespace SolreVio.ScreenControl
                 return;
             }
 
-            for (int i = 0; i < transitions.Count; i++)
+            // Iterates a copy because a conflict can complete a transition, which removes itself.
+            List<Transition> current = new List<Transition>(transitions);
+            for (int i = 0; i < current.Count; i++)
             {
-                transitions[i].CheckTransitionConflicts(open, close);
+                current[i].CheckTransitionConflicts(open, close);
             }
         }
 
