@@ -48,7 +48,7 @@ public static class PoolableBehaviourExtensionMethods
 		T objBehaviour = original.pool.instance.Pull<T>(original);
 		if (objBehaviour == null)
 		{
-			return objBehaviour;
+			return default(T);
 		}
 		objBehaviour.transform.position = position;
 		objBehaviour.transform.rotation = rotation;
