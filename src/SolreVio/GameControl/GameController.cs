@@ -14,7 +14,7 @@ public class GameController : SingletonBehaviour<GameController>
     public static event Action onSetupGame = delegate {};
     public static event Action onStartGame = delegate {};
     public static event Action onPauseGame = delegate {};
-    public static event Action<Action> onUnpausingGame = delegate (Action a) { };
+    public static event Action<Action> onUnpausingGame = delegate {};
     public static event Action onUnpausedGame = delegate {};
     public static event Action onEndGame = delegate {};
     public static event Action<int> onScoreChange = delegate {};
@@ -301,7 +301,7 @@ public class GameController : SingletonBehaviour<GameController>
     {
         // Rounds toward positive infinity: 5 × 1.5 adds 8, and -5 × 1.5 adds -7. The scaled amount
         // is what gets reported.
-        add = (int)Mathf.Ceil((float)add * scoreMultiplier);
+        add = (int)Mathf.Ceil(add * scoreMultiplier);
         gameScore += add;
 
         ScoreChanged(add);

@@ -170,15 +170,15 @@ public class ScreenShake : MonoBehaviour
             knockBackOffset = Vector3.MoveTowards(knockBackOffset, Vector3.zero, knockBackRestoreMove * Time.deltaTime);
         }
 
-        Vector3 addTranslate = (Vector3)shaking + knockBackOffset;
+        Vector3 newPosition = (Vector3)shaking + knockBackOffset;
         // The sum replaces localPosition outright, so the object rests at its parent's origin and
         // only z is kept.
-        addTranslate.z = pos.z;
+        newPosition.z = pos.z;
 
         // Skips the write when nothing changed.
-        if (pos != addTranslate)
+        if (pos != newPosition)
         {
-            transform.localPosition = addTranslate;
+            transform.localPosition = newPosition;
         }
     }
 }

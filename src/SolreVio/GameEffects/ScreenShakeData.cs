@@ -27,11 +27,11 @@ public class ScreenShakeData
         }
     }
 
-    public Vector2 UpdateShake (float runTime)
+    public Vector2 UpdateShake (float deltaTime)
     {
-        time += runTime;
-        progressX += frequency * runTime;
-        progressY += frequency * runTime;
+        time += deltaTime;
+        progressX += frequency * deltaTime;
+        progressY += frequency * deltaTime;
 
         Vector2 ret = Vector2.zero;
 

@@ -24,7 +24,7 @@ public class SpriteAnimator : MonoBehaviour
 
     public event Action onStarted = delegate { };
     public event Action onStopped = delegate { };
-    public event Action<int> onFrame = delegate (int a) { };
+    public event Action<int> onFrame = delegate { };
 
     public bool isAnimating { get { return animating; } }
 
