@@ -44,14 +44,14 @@ namespace SolreVio.SoundControl {
 		protected void SetMusicLayerFillInternal(MusicTrack track,int layer,MusicCrossFadeTime crossFadeTime = null) {
 			MusicTrackPlayer player=GetPlayerWithTrack(track);
 			if (player==null) {
-				List<bool> defaultLayers=new List<bool>();
+				List<bool> fillLayers=new List<bool>();
 				if (!track.singleLayer) {
 					for (int i=0;i<track.musicLayers.Count;i++) {
-						defaultLayers.Add(i<=layer);
+						fillLayers.Add(i<=layer);
 					}
 				}
 
-				player=PlayMusicInternal(track,defaultLayers,crossFadeTime);
+				PlayMusicInternal(track,fillLayers,crossFadeTime);
 				// Returns early because the start itself already set the fill.
 				return;
 			}
