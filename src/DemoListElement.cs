@@ -10,12 +10,12 @@ public class DemoListElement : ListElement<DemoListItem>
     public Text scoreText;
     public RectTransform uiTransform { get; private set; }
 
-    float size;
+    float baseHeight;
 
     public override void Awake()
     {
         uiTransform = gameObject.GetComponent<RectTransform>();
-        size = uiTransform.sizeDelta.y;
+        baseHeight = uiTransform.sizeDelta.y;
 
         base.Awake();
     }
@@ -53,7 +53,7 @@ public class DemoListElement : ListElement<DemoListItem>
     void Update()
     {
         //A little scaling, as a quick example of how to animate the items.
-        float targetHeight = size;
+        float targetHeight = baseHeight;
 
         if(isSelected)
         {
@@ -65,18 +65,18 @@ public class DemoListElement : ListElement<DemoListItem>
             targetHeight = 0f;
         }
 
-        Vector2 v = uiTransform.sizeDelta;
+        Vector2 sizeDelta = uiTransform.sizeDelta;
 
-        if(v.y != targetHeight)
+        if(sizeDelta.y != targetHeight)
         {
             // Moves four times the base height per second, so a full grow or shrink takes a
             // quarter second; unscaled time keeps it running while paused.
-            v.y = Mathf.MoveTowards(v.y, targetHeight, 4f * size * Time.unscaledDeltaTime);
-            uiTransform.sizeDelta = v;
+            sizeDelta.y = Mathf.MoveTowards(sizeDelta.y, targetHeight, 4f * baseHeight * Time.unscaledDeltaTime);
+            uiTransform.sizeDelta = sizeDelta;
         }
 
         // MoveTowards lands exactly on zero, so removal completes as soon as the shrink finishes.
-        if(v.y == 0f && isRemoving)
+        if(sizeDelta.y == 0f && isRemoving)
         {
             CompleteRemove();
         }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 namespace SolreVio.ScreenControl
@@ -152,10 +151,10 @@ namespace SolreVio.ScreenControl
                 //First check if there is an element preserved we can use
                 if(finishedElements < elements.Count && elements[finishedElements].ContainsItem(item))
                 {
-                    E preservedItem = elements[finishedElements];
-                    preservedItem.transform.SetSiblingIndex(i);
+                    E preservedElement = elements[finishedElements];
+                    preservedElement.transform.SetSiblingIndex(i);
                     
-                    instance = preservedItem;
+                    instance = preservedElement;
                     finishedElements++;
                 }
 

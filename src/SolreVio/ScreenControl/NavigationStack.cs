@@ -39,26 +39,26 @@ namespace SolreVio.ScreenControl
         {
             if (stack.Count >= 2)
             {
-                int lastLayer = from != null ? from.layer : -1;
+                int fromLayer = from != null ? from.layer : -1;
                 // If from is not on the stack, IndexOf gives -1, the start index becomes -2 and
                 // the loop never runs.
                 int lookFromIndex = (from != null ? (stack.IndexOf(from) - 1) : stack.Count - 2);
-                int lookForIndex = -1;
+                int foundIndex = -1;
 
                 for (int i = lookFromIndex; i >= 0; i--)
                 {
-                    // lastLayer is ignored if we don't have it, which means we can find any previous screen.
+                    // fromLayer is ignored if we don't have it, which means we can find any previous screen.
                     // Useful, for example, if we just opened a new layer and we want to close everything
-                    if (lastLayer < 0 || stack[i].layer == lastLayer)
+                    if (fromLayer < 0 || stack[i].layer == fromLayer)
                     {
-                        lookForIndex = i;
+                        foundIndex = i;
                         break;
                     }
                 }
 
-                if (lookForIndex >= 0)
+                if (foundIndex >= 0)
                 {
-                    return stack[lookForIndex];
+                    return stack[foundIndex];
                 }
             }
 
@@ -112,11 +112,11 @@ namespace SolreVio.ScreenControl
             {
                 open = new List<ScreenBase>();
             }
-            int updateType = UpdateStackWithOpening(open);
+            int direction = UpdateStackWithOpening(open);
             AddOpeningToStack(open);
             RemoveClosingFromStack(open, close);
             ClearLayerDuplicates(open);
-            return updateType;
+            return direction;
         }
 
         public ScreenBase GetScreenOnLayer(int layer)
@@ -142,12 +142,12 @@ namespace SolreVio.ScreenControl
                 return -1;
             }
 
-            int updateType = 1;
+            int direction = 1;
 
             if (open.Count > 1)
             {
                 List<int> layerList = new List<int>();
-                List<int> firstLayer = new List<int>();
+                List<int> firstIndices = new List<int>();
 
                 for (int i = 0; i < open.Count; i++)
                 {
@@ -156,17 +156,17 @@ namespace SolreVio.ScreenControl
                     int index = stack.IndexOf(open[i]);
                     if (index != -1)
                     {
-                        updateType = -1;
+                        direction = -1;
                         int layer = open[i].layer;
                         int layerIndex = layerList.IndexOf(layer);
                         if (layerIndex == -1)
                         {
                             layerList.Add(layer);
-                            firstLayer.Add(index);
+                            firstIndices.Add(index);
                         }
-                        else if (index < firstLayer[layerIndex])
+                        else if (index < firstIndices[layerIndex])
                         {
-                            firstLayer[layerIndex] = index;
+                            firstIndices[layerIndex] = index;
                         }
                     }
                 }
@@ -175,17 +175,17 @@ namespace SolreVio.ScreenControl
                 {
                     // Starts at that first index, so the reopened screen is also removed here and
                     // added again at the top by AddOpeningToStack.
-                    for (int j = firstLayer[i]; j < stack.Count; j++)
+                    for (int j = firstIndices[i]; j < stack.Count; j++)
                     {
                         if (stack[j].layer == layerList[i])
                         {
                             stack.RemoveAt(j);
                             // Later layers' first indices above it shift down with the removal.
-                            for (int k = i + 1; k < firstLayer.Count; k++)
+                            for (int k = i + 1; k < firstIndices.Count; k++)
                             {
-                                if (firstLayer[k] > j)
+                                if (firstIndices[k] > j)
                                 {
-                                    firstLayer[k]--;
+                                    firstIndices[k]--;
                                 }
                             }
                             j--;
@@ -199,7 +199,7 @@ namespace SolreVio.ScreenControl
                 int index = stack.IndexOf(open[0]);
                 if (index != -1)
                 {
-                    updateType = -1;
+                    direction = -1;
                     int layer = open[0].layer;
 
                     // With one screen, the screen itself stays and only same-layer entries above
@@ -215,7 +215,7 @@ namespace SolreVio.ScreenControl
                 }
             }
 
-            return updateType;
+            return direction;
         }
 
         private void AddOpeningToStack(List<ScreenBase> open)

@@ -22,19 +22,19 @@ namespace SolreVio.ScreenControl
 
                 for (int i=0; i<newActiveScreens.Length; ++i){
                     if (newActiveScreens[i] != null && newActiveScreens[i].gameObject.activeSelf){
-                        bool correctLayer = false;
+                        bool layerTaken = false;
                         for (int j=0; j<activeScreens.Count; ++j){
                             // A different screen already shown on this layer is hidden and its
                             // slot is taken over by the newly found screen.
                             if (activeScreens[j] != null && activeScreens[j] != newActiveScreens[i] && activeScreens[j].layer == newActiveScreens[i].layer){
                                 activeScreens[j].gameObject.SetActive(false);
                                 activeScreens[j] = newActiveScreens[i];
-                                correctLayer = true;
+                                layerTaken = true;
                                 break;
                             }
                         }
                         // This is the first screen seen on this layer, so it gets its own slot.
-                        if (!correctLayer){
+                        if (!layerTaken){
                             activeScreens.Add(newActiveScreens[i]);
                         }
                     }

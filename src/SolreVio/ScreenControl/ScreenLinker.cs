@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using SolreVio;
 
 namespace SolreVio.ScreenControl
 {
@@ -51,34 +50,34 @@ namespace SolreVio.ScreenControl
         /// </summary>
         private void CheckLinkAll(List<ScreenBase> open, List<ScreenBase> close, List<ScreenBase> stack)
         {
-            bool open_anyway = false;
+            bool linkedLayerOpen = false;
 
             for (int i = 0; i < stack.Count; i++)
             {
                 if (stack[i].layer == linkToLayer && stack[i].isOpen && !close.Contains(stack[i]))
                 {
-                    open_anyway = true;
+                    linkedLayerOpen = true;
                     break;
                 }
             }
 
-            if (!open_anyway)
+            if (!linkedLayerOpen)
             {
                 for (int i = 0; i < open.Count; i++)
                 {
                     if (open[i].layer == linkToLayer)
                     {
-                        open_anyway = true;
+                        linkedLayerOpen = true;
                         break;
                     }
                 }
             }
 
-            if (linkType == ScreenLinkType.linkedToAllAutoOpen && open_anyway && !screen.isOpen)
+            if (linkType == ScreenLinkType.linkedToAllAutoOpen && linkedLayerOpen && !screen.isOpen)
             {
                 open.Add(screen);
             }
-            else if (!open_anyway && screen.isOpen)
+            else if (!linkedLayerOpen && screen.isOpen)
             {
                 close.Add(screen);
             }

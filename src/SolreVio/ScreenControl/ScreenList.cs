@@ -49,7 +49,7 @@ namespace SolreVio.ScreenControl
 
             float itemSize = GetItemSize(item);
             // Appending places the item at the current end of the list.
-            float workingIndex = workingPos;
+            float itemPosition = workingPos;
 
             workingPos += itemSize;
 
@@ -58,12 +58,12 @@ namespace SolreVio.ScreenControl
             {
                 // When inserting, the offset is the summed size of the items before the index.
                 // Example: sizes 40 and 60 with index 1 give 40.
-                workingIndex = 0f;
+                itemPosition = 0f;
                 for (int i = 0; i < items.Count; i++)
                 {
                     if (i < index)
                     {
-                        workingIndex += GetItemSize(items[i]);
+                        itemPosition += GetItemSize(items[i]);
                     }
                     else
                     {
@@ -73,7 +73,7 @@ namespace SolreVio.ScreenControl
             }
 
             // Position the item
-            PositionItem(item, workingIndex);
+            PositionItem(item, itemPosition);
 
             // Adjust list and add item
             if (items == null)

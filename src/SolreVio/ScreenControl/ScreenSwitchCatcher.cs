@@ -12,16 +12,16 @@ namespace SolreVio.ScreenControl
         /// </summary>
         public void InitScreenSwitcher()
         {
-            Singleton<ScreenSwitchControl>.instance.switchChecker.onScreenLayerSwitchCheck += OnLayerSwitch;
+            ScreenSwitchControl.instance.switchChecker.onScreenLayerSwitchCheck += OnLayerSwitch;
         }
 
         private void OnDestroy()
         {
             // The controller may already be destroyed at teardown, so unsubscribing is skipped
             // then.
-            if (Singleton<ScreenSwitchControl>.instance != null)
+            if (ScreenSwitchControl.instance != null)
             {
-                Singleton<ScreenSwitchControl>.instance.switchChecker.onScreenLayerSwitchCheck -= OnLayerSwitch;
+                ScreenSwitchControl.instance.switchChecker.onScreenLayerSwitchCheck -= OnLayerSwitch;
             }
         }
 

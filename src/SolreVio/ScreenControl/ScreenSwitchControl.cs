@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Dusk;
 using UnityEngine;
 
 namespace SolreVio.ScreenControl
@@ -127,8 +126,8 @@ namespace SolreVio.ScreenControl
             }
 
             //Update navigation stack & transition screens
-            int addLayer = navigationStack.UpdateStack(open, close);
-            transitions.StartTransition(open, close, addLayer, instant);
+            int direction = navigationStack.UpdateStack(open, close);
+            transitions.StartTransition(open, close, direction, instant);
             return result;
         }
 

@@ -5,21 +5,21 @@ namespace SolreVio.ScreenControl
 {
     public class ScreenWorldPoint : BehaviourInstance<ScreenWorldPoint, ScreenWorldPointAsset>
     {
-        private CanvasController canvas;
+        private CanvasController canvasController;
 
         //Monobehaviour
         protected override void Awake (){
             base.Awake();
-            canvas = this.GetComponentInParentInactive<CanvasController>();
+            canvasController = this.GetComponentInParentInactive<CanvasController>();
         }
 
         //Public
         public Vector3 GetWorldPosition (float zOffset){
             // The point is taken into the interface camera's local space, so x and y run from
             // minus to plus the orthographic half extents.
-            Vector3 localPos = canvas.camera.transform.InverseTransformPoint(transform.position);
+            Vector3 localPos = canvasController.camera.transform.InverseTransformPoint(transform.position);
             float screenAspect = (float)Screen.width / (float)Screen.height;
-            float camY = canvas.camera.orthographicSize;
+            float camY = canvasController.camera.orthographicSize;
             // The half width is the half height times the aspect; at 1920x1080 and a size of 5,
             // camX is about 8.89.
             float camX = camY * screenAspect;

@@ -27,11 +27,11 @@ namespace SolreVio.ScreenControl
         /// </summary>
         public void CheckNavigationStackSwitch(List<ScreenBase> open, List<ScreenBase> close, List<ScreenBase> stack)
         {
-            List<int> oneLayersOpenUp = null;
+            List<int> openLayers = null;
             if (open.Count > 1)
             {
-                oneLayersOpenUp = new List<int>();
-                GetLayers(oneLayersOpenUp, open);
+                openLayers = new List<int>();
+                GetLayers(openLayers, open);
             }
 
             for (int i = 0; i < stack.Count; i++)
@@ -40,7 +40,7 @@ namespace SolreVio.ScreenControl
                 {
                     int layer = stack[i].layer;
 
-                    if ((oneLayersOpenUp != null && oneLayersOpenUp.Contains(layer)) || (oneLayersOpenUp == null && open[0].layer == layer))
+                    if ((openLayers != null && openLayers.Contains(layer)) || (openLayers == null && open[0].layer == layer))
                     {
                         if (!close.Contains(stack[i]))
                         {
@@ -63,7 +63,7 @@ namespace SolreVio.ScreenControl
             bool valid = false;
             while (!valid)
             {
-                int startCount = totalOpen.Count;
+                int startOpenCount = totalOpen.Count;
                 int startCloseCount = totalClose.Count;
 
                 // Any handler refusing ends the whole check at once.
@@ -78,7 +78,7 @@ namespace SolreVio.ScreenControl
                 // If any screen objects in either open or close lists were added
                 // fill them in the previous list and clear the known screens
                 // from the working lists, repeating the checks until that's all settled
-                if (totalOpen.Count != startCount || totalClose.Count != startCloseCount)
+                if (totalOpen.Count != startOpenCount || totalClose.Count != startCloseCount)
                 {
                     FillSyncLists(open, totalOpen);
                     FillSyncLists(close, totalClose);

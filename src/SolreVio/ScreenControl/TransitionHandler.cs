@@ -36,10 +36,10 @@ namespace SolreVio.ScreenControl
             {
                 // Iterates a copy because a screen with no animators completes at once and removes
                 // itself from close.
-                List<ScreenBase> clos = new List<ScreenBase>(close);
-                for (int i = 0; i < clos.Count; i++)
+                List<ScreenBase> closeCopy = new List<ScreenBase>(close);
+                for (int i = 0; i < closeCopy.Count; i++)
                 {
-                    clos[i].StartClosing(direction, ScreenCompletedClose);
+                    closeCopy[i].StartClosing(direction, ScreenCompletedClose);
                 }
             }
             else
@@ -52,10 +52,10 @@ namespace SolreVio.ScreenControl
         {
             if (open != null && open.Count > 0)
             {
-                List<ScreenBase> ope = new List<ScreenBase>(open);
-                for (int i = 0; i < ope.Count; i++)
+                List<ScreenBase> openCopy = new List<ScreenBase>(open);
+                for (int i = 0; i < openCopy.Count; i++)
                 {
-                    ope[i].StartOpening(direction, ScreenCompletedOpen);
+                    openCopy[i].StartOpening(direction, ScreenCompletedOpen);
                 }
             }
             else
