@@ -13,7 +13,7 @@ public class GameplayController : GameController
     /// Casts the shared GameController singleton; this fails if a different controller type is the
     /// instance.
     /// </summary>
-    public new static GameplayController instance { get { return (GameplayController)SingletonBehaviour<GameController>.instance; } }
+    public new static GameplayController instance { get { return (GameplayController)GameController.instance; } }
 
     // game scores
     public float timeLimit;
@@ -25,11 +25,11 @@ public class GameplayController : GameController
 
     public List<Transform> playerSpawnPoints; 
 
-    private CharacterData playerOne;
-    private CharacterData playerTwo;
+    private CharacterData playerOneCharacter;
+    private CharacterData playerTwoCharacter;
 
-    private CharacterData playerThree;
-    private CharacterData playerFour;
+    private CharacterData playerThreeCharacter;
+    private CharacterData playerFourCharacter;
 
     public static event Action onPlayerSetupReady = () => { };
 
@@ -72,12 +72,12 @@ public class GameplayController : GameController
     /// Arguments are indexes into characterDatas; controller 0 goes left and 1 goes right.
     /// </summary>
     public void PlayerSetupReady(int player1, int player2) {
-        playerOne = characterDatas[player1];
-        playerTwo = characterDatas[player2];
+        playerOneCharacter = characterDatas[player1];
+        playerTwoCharacter = characterDatas[player2];
 
-        // spawn on predetermined keys that correlate to controller ids
-        PlayerController pc1 = PlayerManager.instance.SpawnNewPlayerCharacter(0, playerOne, playerSpawnPoints[0].position);
-        PlayerController pc2 = PlayerManager.instance.SpawnNewPlayerCharacter(1, playerTwo, playerSpawnPoints[1].position);
+        // spawn controllers 0 and 1 with the chosen characters
+        PlayerController pc1 = PlayerManager.instance.SpawnNewPlayerCharacter(0, playerOneCharacter, playerSpawnPoints[0].position);
+        PlayerController pc2 = PlayerManager.instance.SpawnNewPlayerCharacter(1, playerTwoCharacter, playerSpawnPoints[1].position);
 
         pc1.Team.SetTeam(leftTeam);
         pc2.Team.SetTeam(rightTeam);

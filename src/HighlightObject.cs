@@ -50,18 +50,18 @@ public class HighlightObject : InteractableListener {
     }
 
     private void UpdateOutline() {
-        PlayerInteractController updatePlayer = null;
+        PlayerInteractController outlinePlayer = null;
         if (hoverPlayers.Count > 0) {
             // The oldest hovering player decides the colour; when that player leaves, the next one
             // takes over.
-            updatePlayer = hoverPlayers[0];
+            outlinePlayer = hoverPlayers[0];
         }
 
         // set outlines true depending on what we have
         for (int i = 0; i < outlines.Length; i++) {
-            outlines[i].enabled = updatePlayer != null;
-            if (updatePlayer != null) {
-                outlines[i].color = updatePlayer.player.Team.team.outlineColorIndex;
+            outlines[i].enabled = outlinePlayer != null;
+            if (outlinePlayer != null) {
+                outlines[i].color = outlinePlayer.player.Team.team.outlineColorIndex;
             }
         }
 

@@ -12,28 +12,28 @@ public class InteractableDoor : InteractableListener {
     public Sound openSound;
     public Sound closeSound;
 
-    private int step;
+    private int openDirection;
 
     protected override void Interact(PlayerInteractController player) {
-        if (step == 0) {
+        if (openDirection == 0) {
             // forward or back?
             if (Vector3.Dot(transform.forward, player.transform.position - transform.position) > 0) {
-                step = 1;
+                openDirection = 1;
             } else {
-                step = -1;
+                openDirection = -1;
             }
             openSound?.Play();
         } else {
-            step = 0;
+            openDirection = 0;
         }
     }
 
     private void Update() {
-        Quaternion modifier = Quaternion.Euler(0, doorMaxAngle * step, 0);
-        if (transform.localRotation != modifier) {
-            transform.localRotation = doorSpeed.Move(transform.localRotation, modifier);
+        Quaternion targetRotation = Quaternion.Euler(0, doorMaxAngle * openDirection, 0);
+        if (transform.localRotation != targetRotation) {
+            transform.localRotation = doorSpeed.Move(transform.localRotation, targetRotation);
             // The close sound plays once, on the frame the door reaches closed.
-            if (transform.localRotation == modifier && step == 0) {
+            if (transform.localRotation == targetRotation && openDirection == 0) {
                 closeSound?.Play();
             }
         }

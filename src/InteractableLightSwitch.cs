@@ -48,7 +48,7 @@ public class InteractableLightSwitch : InteractableListener {
 
     private void Update() {
         // Lights on tilts to negative switchAngle and lights off to positive.
-        Quaternion newPos = Quaternion.Euler(switchLight.lightsOn ? -switchAngle : switchAngle, 0, 0);
-        pivot.localRotation = pivotSpeed.Move(pivot.localRotation, newPos);
+        Quaternion targetRotation = Quaternion.Euler(switchLight.lightsOn ? -switchAngle : switchAngle, 0, 0);
+        pivot.localRotation = pivotSpeed.Move(pivot.localRotation, targetRotation);
     }
 }

@@ -38,9 +38,7 @@ public class PerspectiveGrid : SingletonBehaviour<PerspectiveGrid> {
         int yCount = Mathf.RoundToInt(position.y / size);
         int zCount = Mathf.RoundToInt(position.z / size);
 
-        Vector3 newPos = new Vector3((float)xCount * size, (float)yCount * size, (float)zCount * size);
-
-        return newPos + transform.position;
+        return new Vector3(xCount * size, yCount * size, zCount * size) + transform.position;
     }
 
     private void OnDrawGizmos() {
@@ -61,7 +59,7 @@ public class PerspectiveGrid : SingletonBehaviour<PerspectiveGrid> {
     }
 
     public Vector3 SnapObjectToGrid(Vector3 snapPoint) {
-        return GetNearestPointOnGrid(new Vector3(snapPoint.x, snapPoint.y, snapPoint.z));
+        return GetNearestPointOnGrid(snapPoint);
     }
 
     // given an object and a position, check if possible to snap the object onto the grid

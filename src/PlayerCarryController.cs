@@ -71,13 +71,13 @@ public class PlayerCarryController : MonoBehaviour {
         }
     }
 
-    private void Interact (InteractableObject interact) {
+    private void Interact (InteractableObject interactable) {
         // Only one object at a time. Interaction is also turned off until the object is released.
         if (heldObject != null) {
             return;
         }
 
-        PickupableObject pickable = interact.GetComponent<PickupableObject>();
+        PickupableObject pickable = interactable.GetComponent<PickupableObject>();
         if (pickable != null) {
             if (pickable.Pickup(this)) {
                 pickupCollisionBox.enabled = true;
@@ -93,13 +93,13 @@ public class PlayerCarryController : MonoBehaviour {
                 // Refine rotation to face along one of the cardinal directions.
                 float currentYRot = diffRot.eulerAngles.y;
                 float snappedRot = 0;
-                if (currentYRot >= 315.0 || currentYRot < 45.0) {
+                if (currentYRot >= 315f || currentYRot < 45f) {
                     snappedRot = 0f;
-                } else if (currentYRot >= 45.0 && currentYRot < 135.0) {
+                } else if (currentYRot >= 45f && currentYRot < 135f) {
                     snappedRot = 270f;
-                } else if (currentYRot >= 135.0 && currentYRot < 225.0) {
+                } else if (currentYRot >= 135f && currentYRot < 225f) {
                     snappedRot = 180f;
-                } else if (currentYRot >= 225.0 && currentYRot < 315.0) {
+                } else if (currentYRot >= 225f && currentYRot < 315f) {
                     snappedRot = 90f;
                 }
 

@@ -6,7 +6,7 @@ using SolreVio;
 /// </summary>
 public class PlayerDropIndicator : MonoBehaviour
 {
-    private PlayerCarryController player;
+    private PlayerCarryController carrier;
 
     private MeshRenderer meshRender;
 
@@ -24,16 +24,16 @@ public class PlayerDropIndicator : MonoBehaviour
         meshRender.enabled = false;
     }
 
-    public void SetupIndicator(PlayerCarryController player)
+    public void SetupIndicator(PlayerCarryController carrier)
     {
-        this.player = player;
-        this.player.onPickedUp += TryStartIndicator;
-        this.player.onReleased += StopIndicator;
+        this.carrier = carrier;
+        this.carrier.onPickedUp += TryStartIndicator;
+        this.carrier.onReleased += StopIndicator;
 
         meshRender.enabled = false;
 
         // Keeps the material's existing alpha and takes only the team's RGB.
-        meshRender.material.color = player.player.Team.team.teamColor.WithA(meshRender.material.color.a);
+        meshRender.material.color = carrier.player.Team.team.teamColor.WithA(meshRender.material.color.a);
     }
 
     private void TryStartIndicator(PickupableObject obj)
@@ -42,7 +42,7 @@ public class PlayerDropIndicator : MonoBehaviour
         {
             // Snaps straight to the grid point on pickup so the marker does not slide in from its
             // previous spot.
-            transform.position = PerspectiveGrid.instance.GetNearestPointOnGrid(player.dropTarget.position).WithY(transform.position.y);
+            transform.position = PerspectiveGrid.instance.GetNearestPointOnGrid(carrier.dropTarget.position).WithY(transform.position.y);
             meshRender.enabled = true;
         }
     }
@@ -55,10 +55,10 @@ public class PlayerDropIndicator : MonoBehaviour
     private void LateUpdate()
     {
         // The Y is kept from the marker itself, so only X and Z follow the drop target.
-        Vector3 v = PerspectiveGrid.instance.GetNearestPointOnGrid(player.dropTarget.position).WithY(transform.position.y);
-        if (transform.position != v)
+        Vector3 targetPosition = PerspectiveGrid.instance.GetNearestPointOnGrid(carrier.dropTarget.position).WithY(transform.position.y);
+        if (transform.position != targetPosition)
         {
-            transform.position = moveSpeed.Move(transform.position, v, -1f);
+            transform.position = moveSpeed.Move(transform.position, targetPosition, -1f);
         }
     }
 }

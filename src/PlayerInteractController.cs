@@ -93,7 +93,7 @@ public class PlayerInteractController : MonoBehaviour {
     /// </summary>
     private InteractableObject FindNearest() {
         InteractableObject nearest = null;
-        float nearestDistance = float.MaxValue;
+        float nearestSqrDistance = float.MaxValue;
         List<Collider> gone = null;
 
         foreach (KeyValuePair<Collider, InteractableObject> pair in touching) {
@@ -109,10 +109,10 @@ public class PlayerInteractController : MonoBehaviour {
                 continue;
             }
 
-            float distance = (pair.Value.transform.position - transform.position).sqrMagnitude;
-            if (distance < nearestDistance) {
+            float sqrDistance = (pair.Value.transform.position - transform.position).sqrMagnitude;
+            if (sqrDistance < nearestSqrDistance) {
                 nearest = pair.Value;
-                nearestDistance = distance;
+                nearestSqrDistance = sqrDistance;
             }
         }
 

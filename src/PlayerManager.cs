@@ -30,7 +30,7 @@ public class PlayerManager : SingletonBehaviour<PlayerManager> {
     }
 
     private void OnDisable() {
-        UnsubFromRwireEvents();
+        UnsubFromRewireEvents();
     }
 
     private void SubToRewireEvents() {
@@ -38,7 +38,7 @@ public class PlayerManager : SingletonBehaviour<PlayerManager> {
         Rewired.ReInput.ControllerDisconnectedEvent += OnControllerDisconnected;
     }
 
-    private void UnsubFromRwireEvents() {
+    private void UnsubFromRewireEvents() {
         Rewired.ReInput.ControllerConnectedEvent -= OnControllerConnected;
         Rewired.ReInput.ControllerDisconnectedEvent -= OnControllerDisconnected;
     }
@@ -66,10 +66,9 @@ public class PlayerManager : SingletonBehaviour<PlayerManager> {
 
         // Only joysticks are counted as players.
         ActivePlayerKeys = new List<int>();
-        var joy = Rewired.ReInput.controllers.Joysticks;
-        foreach (var j in joy) {
-            Debug.LogFormat("active player {0}", j.id);
-            ActivePlayerKeys.Add(j.id);
+        foreach (var joystick in Rewired.ReInput.controllers.Joysticks) {
+            Debug.LogFormat("active player {0}", joystick.id);
+            ActivePlayerKeys.Add(joystick.id);
         }
 
         CheckForDeadCharacters();
@@ -103,8 +102,8 @@ public class PlayerManager : SingletonBehaviour<PlayerManager> {
             return ActivePlayerCharacters[key];
         }
 
-        var objRef = Instantiate(PlayerPrefab, pos, Quaternion.identity);
-        var player = objRef.GetComponent<PlayerController>();
+        var playerObject = Instantiate(PlayerPrefab, pos, Quaternion.identity);
+        var player = playerObject.GetComponent<PlayerController>();
         // The key is used as the Rewired player id for input.
         player.Input.AssignRewirePlayer(key);
 

@@ -37,7 +37,7 @@ public class SidewalkGridScript : SingletonBehaviour<SidewalkGridScript> {
             sidewalkPositions = new List<Vector2>();
             for (int x = 0; x < xDimension; x++) {
                 for (int z = 0; z < zDimension; z++) {
-                    sidewalkPositions.Add(new Vector2((float)x + GridPositionOffset.x, (float)z + GridPositionOffset.y));
+                    sidewalkPositions.Add(new Vector2(x + GridPositionOffset.x, z + GridPositionOffset.y));
                 }
             }
         }

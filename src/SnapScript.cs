@@ -4,12 +4,12 @@ using UnityEngine;
 // Use this attribute to guarantee that CoordinateScript component will always be present 
 [RequireComponent(typeof(CoordinateScript))]
 public class SnapScript : MonoBehaviour {
-    private bool newPosition;
+    private bool snapPending;
     private PerspectiveGrid myGrid;
     private CoordinateScript coordinateScript;
 
     private void Awake() {
-        newPosition = true;
+        snapPending = true;
         // Finds any grid in the scene rather than the singleton instance.
         myGrid = FindObjectOfType<PerspectiveGrid>();
         coordinateScript = GetComponent<CoordinateScript>();
@@ -17,7 +17,7 @@ public class SnapScript : MonoBehaviour {
 
     private void Update() {
         // Snaps once on the first Update, then only when SnapMe is called.
-        if (newPosition) {
+        if (snapPending) {
             SnapMe();
         }
     }
@@ -25,7 +25,7 @@ public class SnapScript : MonoBehaviour {
     public void SnapMe() {
         // Snapping also resets rotation.
         transform.SetPositionAndRotation(myGrid.SnapObjectToGrid(transform.position), Quaternion.identity);
-        newPosition = false;
+        snapPending = false;
 
         coordinateScript.UpdateCoordinates();
     }

@@ -36,7 +36,7 @@ public class SnappableObject : MonoBehaviour {
 
     public bool AttemptSnap (Vector3 worldPos) {
         // Whether the snap happens is up to the grid, which calls SnapSmoothTo when it accepts.
-        return SingletonBehaviour<PerspectiveGrid>.instance.SnapObject(this, worldPos);
+        return PerspectiveGrid.instance.SnapObject(this, worldPos);
     }
 
     public void SnapSmoothTo (Vector3 gridPos) {
@@ -51,13 +51,13 @@ public class SnappableObject : MonoBehaviour {
         float currentYRot = transform.eulerAngles.y;
         float snappedRot = 0;
         // Picks the nearest multiple of 90 degrees. For example, 100 becomes 90 and 350 becomes 0.
-        if (currentYRot >= 315.0 || currentYRot < 45.0) {
+        if (currentYRot >= 315f || currentYRot < 45f) {
             snappedRot = 0f;
-        } else if (currentYRot >= 45.0 && currentYRot < 135.0) {
+        } else if (currentYRot >= 45f && currentYRot < 135f) {
             snappedRot = 90f;
-        } else if (currentYRot >= 135.0 && currentYRot < 225.0) {
+        } else if (currentYRot >= 135f && currentYRot < 225f) {
             snappedRot = 180f;
-        } else if (currentYRot >= 225.0 && currentYRot < 315.0) {
+        } else if (currentYRot >= 225f && currentYRot < 315f) {
             snappedRot = 270f;
         }
         targetObjRot = Quaternion.Euler(0f, snappedRot, 0f);
@@ -95,8 +95,8 @@ public class SnappableObject : MonoBehaviour {
         if (snapped && collision.rigidbody != null) {
             // Speed times the other body's mass. For example, 4 m/s times 2 kg gives 8; if that
             // exceeds breakSnapThreshold the snap breaks.
-            float impactMass = collision.relativeVelocity.magnitude * collision.rigidbody.mass;
-            if (impactMass > breakSnapThreshold) {
+            float impactMomentum = collision.relativeVelocity.magnitude * collision.rigidbody.mass;
+            if (impactMomentum > breakSnapThreshold) {
                 EndSnap();
                 body.AddForce(collision.relativeVelocity, ForceMode.Impulse);
             }
@@ -113,7 +113,7 @@ public class SnappableObject : MonoBehaviour {
     public void EndSnap () {
         snapped = false;
         body.isKinematic = false;
-        SingletonBehaviour<PerspectiveGrid>.instance.UnsnapObject(this);
+        PerspectiveGrid.instance.UnsnapObject(this);
         onRelease();
     }
 }

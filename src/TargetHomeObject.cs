@@ -34,34 +34,34 @@ public class TargetHomeObject : MonoBehaviour {
     }
 
     private void OnDestroy () {
-        Singleton<ObjectiveManager>.instance.RemoveInstance(this);
+        ObjectiveManager.instance.RemoveInstance(this);
     }
 
     private void PickedUp (PlayerCarryController player) {
         // The carrier's team is saved, so Released can hide the same highlights after
         // carryingPlayer has been cleared.
         lastTeam = pickup.carryingPlayer.player.Team.team;
-        Singleton<ObjectiveManager>.instance.ShowHighlights(this, lastTeam);
+        ObjectiveManager.instance.ShowHighlights(this, lastTeam);
     }
 
     private void Released () {
-        Singleton<ObjectiveManager>.instance.HideHighlights(this, lastTeam);
+        ObjectiveManager.instance.HideHighlights(this, lastTeam);
         EndDrawLine();
     }
 
     private void SnappedToGrid (Vector2 gridPos) {
-        Singleton<ObjectiveManager>.instance.InstanceSnappedOntoGrid(this);
+        ObjectiveManager.instance.InstanceSnappedOntoGrid(this);
     }
 
     private void ReleasedFromGrid () {
-        Singleton<ObjectiveManager>.instance.InstanceReleasedFromGrid(this);
+        ObjectiveManager.instance.InstanceReleasedFromGrid(this);
     }
 
     private void Update () {
         // The line is updated only while carried. It is removed when no objective matches or when
         // the object is released.
         if (pickup.carryingPlayer != null && linePrefab != null) {
-            Objective closestObjective = Singleton<ObjectiveManager>.instance.GetClosestObjective(this, lastTeam);
+            Objective closestObjective = ObjectiveManager.instance.GetClosestObjective(this, lastTeam);
             if (closestObjective != null) {
                 DrawLine(closestObjective);
             } else if (lineInstance != null) {
